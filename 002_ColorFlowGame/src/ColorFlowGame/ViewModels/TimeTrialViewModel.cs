@@ -1,0 +1,33 @@
+using ColorFlowGame.Views.Command;
+using ColorFlowGame.Model;
+
+namespace ColorFlowGame.ViewModels
+{
+    public class TimeTrialViewModel:BaseViewModel
+    {
+        public TimeTrialViewModel()
+            : base()
+        {
+            // Each selected mode starts a fresh randomized pack instead of resuming a stored one.
+            this.GameModeSelected = new RelayCommand<GameMode>(startTimeTrial);
+
+            this.Back = new RelayCommand<object>((p) => { FlowGameMain.Instance.GoToPage(FlowGamePageType.StartPageView, new StartPageViewModel()); });
+        }
+
+        public ICommand GameModeSelected
+        {
+            get;
+            set;
+        }
+
+        public ICommand Back { get; set; }
+
+        private void startTimeTrial(GameMode gameMode)
+        {
+            // The in-game view is given a single level to play.
+            int totalLevels = 1;
+
+            FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(ColorFlowGame.Model.Generator.ColorGraphGenerator.GetRandomizedTimeTrialPack(),totalLevels,gameMode));
+        }
+    }
+}
