@@ -1,0 +1,8 @@
+namespace ColorFlowGame.Views.Command
+{
+	public interface ICommand
+	{
+		bool CanExecute (object parameter);
+		void Execute (object parameter);
+	}
+}
