@@ -17,6 +17,13 @@ public class TalsaRel
     private static extern IntPtr TalsaRel_CallMethod(IntPtr pInstance, string szMethodName, IntPtr pArgs, Int32 argsCount, IntPtr ppReturnedBytes);
     [DllImport("__Internal", EntryPoint="NSStringFromClass")]
     private static extern IntPtr NSStringFromClass(IntPtr aClass);
+    [DllImport ("__Internal", EntryPoint="TalsaRel_SetCallback")]
+    private static extern void TalsaRel_SetCallback(CallbackDelegate callback);
+    
+    private delegate IntPtr CallbackDelegate(IntPtr pArguments);
+    // Kept in a static field so the delegate handed to native code is never collected.
+    static CallbackDelegate _callback = CallbackFunction;
+    static TalsaRel() { TalsaRel_SetCallback(_callback); }
     
     #region public structures
     
@@ -315,9 +322,8 @@ public class TalsaRel
         return new Class(pClass, className);
     }
     
-    private static IntPtr CallbackFunction(int arguments)
+    private static IntPtr CallbackFunction(IntPtr pArguments)
     {
-        IntPtr pArguments = new IntPtr(arguments);
         Arguments args = new Arguments(pArguments);
         
         // Index -1 maps to raw slot 1, the selector passed as a C string; slot 0 points at self.
