@@ -53,7 +53,7 @@ public class FlurryWrapper {
         FlurryAndroidWrapper.StartTimedEvent(eventName, parameters);
     }
 
-    public static void EndTimedEvent(string eventName, Dictionary<string, string> parameters) {
+    public static void EndTimedEvent(string eventName, Dictionary<string, string> parameters = null) {
         Debug.Log("Flurry end timed event with params: " + eventName);
         FlurryAndroidWrapper.EndTimedEvent(eventName, parameters);
     }

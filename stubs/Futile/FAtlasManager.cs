@@ -1,4 +1,5 @@
 // Stand-in for Futile's FAtlasManager, FAtlasElement and FFont: every element name answers a blank element with a default size.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -45,7 +46,19 @@ public class FFont
 	}
 }
 
-/// <summary>Keeps the loaded atlas, image and font names; any element name is answered with a cached blank element.</summary>
+/// <summary>Raised by Futile for a missing element or font.</summary>
+public class FutileException : Exception
+{
+	public FutileException(string message) : base(message)
+	{
+	}
+}
+
+/// <summary>
+/// Keeps the loaded atlas, image and font names. The atlases' contents are unknown here, so any element
+/// name is answered with a cached blank element, except a URL (a name with "://"): such an element exists
+/// only once loaded with LoadAtlasFromTexture, and asking for it before throws FutileException as Futile does.
+/// </summary>
 public class FAtlasManager
 {
 	private readonly List<string> mAtlases = new List<string>();
@@ -59,7 +72,7 @@ public class FAtlasManager
 
 	public void LoadImage(string imagePath)
 	{
-		GetElementWithName(imagePath);
+		if (!mElements.ContainsKey(imagePath)) mElements[imagePath] = new FAtlasElement(imagePath, FAtlasElement.DefaultSize, FAtlasElement.DefaultSize);
 	}
 
 	public void LoadAtlasFromTexture(string name, Texture texture)
@@ -86,6 +99,7 @@ public class FAtlasManager
 		if (elementName == null) elementName = "";
 		if (!mElements.TryGetValue(elementName, out var element))
 		{
+			if (elementName.Contains("://")) throw new FutileException("Couldn't find element named '" + elementName + "'");
 			element = new FAtlasElement(elementName, FAtlasElement.DefaultSize, FAtlasElement.DefaultSize);
 			mElements[elementName] = element;
 		}

@@ -28,7 +28,7 @@ namespace ColorFlowGame.Behaviour
 
 		public bool IsActivated {
 			get {
-				return this.mOnNode.Color.CurrentColor == this.mOnNode.Color.CurrentColor;
+				return this.mOnNode.Color.CurrentColor == this.mOffNode.Color.CurrentColor;
 			}
 		}
 
@@ -88,7 +88,7 @@ namespace ColorFlowGame.Behaviour
 		public void ContinueWithNode (FlowNode nextNode) {
 			Debug.Log("Continuing Flow");
 
-			if (!IsFlowStarted && !this.CanContinueWithNode(nextNode)) 
+			if (!IsFlowStarted || !this.CanContinueWithNode(nextNode)) 
 			{
 				return;
 			}

@@ -17,9 +17,9 @@ namespace ColorFlowGame.Model
 		{
 			int result = 0;
 
-			// Assumes pack keys run from 1 to Hints.Count with no gaps, so a missing key throws
-			// here.
-			for(int pack = 1; pack <= Hints.Count; ++pack)
+			// Walks the pack keys from 1 while they have hints; the time trial's key 0 is not
+			// counted.
+			for(int pack = 1; Hints.ContainsKey(pack); ++pack)
 			{
 				List<List<Hint>> levels = Hints[pack];
 				

@@ -58,16 +58,10 @@ namespace ColorFlowGame.Model {
 						new Hint("First fill in the blue target, then combine blue with red to resolve the purple target.")
 					},
 					new List<Hint> {
-						new Hint("First fill in the blue target, then combine blue with yellow to resolve the green target.")
-					},
-					new List<Hint> {
 						new Hint("First fill in the red target, then combine red with yellow to resolve the orange target.")
 					},
 					new List<Hint> {
 						new Hint("First fill in the blue targets, then combine blue with yellow to resolve the three green targets.")
-					},
-					new List<Hint> {
-						new Hint("First fill in the two yellow targets, then combine yellow with red to solve the two orange targets.")
 					},
 					new List<Hint> {
 						new Hint("First fill in the blue target, avoiding the yellow one."),

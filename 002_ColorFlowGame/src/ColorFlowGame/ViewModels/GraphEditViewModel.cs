@@ -85,6 +85,8 @@ namespace ColorFlowGame.ViewModels {
         public ICommand EdgeTouchStarted { get; private set; }
         public ICommand EdgeTouchMoved { get; private set; }
         public ICommand TouchEnded { get; private set; }
+        public ICommand UndoMove { get; private set; }
+        public ICommand RestartLevel { get; private set; }
         public GraphEditViewModel(FlowGraph graph) {
             this.FlowGraph = graph;
             NodeTouchStarted = new RelayCommand<FlowNode>(nodeTouchStarted);
@@ -93,7 +95,7 @@ namespace ColorFlowGame.ViewModels {
             // CanExecute always returns false, so callers that check it never select an edge by
             // dragging.
             EdgeTouchMoved = new RelayCommand<FlowEdge>((e) => { SelectedEdge = e; }, (e) => { return false; });
-            TouchEnded = new RelayCommand<Object>((p) => { touchEnded(); });
+            TouchEnded = new RelayCommand<object>((p) => { touchEnded(); });
         }
 
         private void nodeTouchStarted(FlowNode node)

@@ -87,11 +87,11 @@ namespace ColorFlowGame.ViewModels
 			if(SelectedPack.IsLocked){
 				
 				switch(SelectedPack.Id){
-				case 4: StoreManager.Instance.PurchaseProduct("Adonis.WaterColors.ColorsFrenzy"); break;
-				case 5: StoreManager.Instance.PurchaseProduct("Adonis.WaterColors.CrazyGrids"); break;
-				case 6: StoreManager.Instance.PurchaseProduct("Adonis.WaterColors.ProPack"); break;
-				case 7: StoreManager.Instance.PurchaseProduct("Adonis.WaterColors.Constelations");break;
-				case 8: StoreManager.Instance.PurchaseProduct("Adonis.WaterColors.Xmas");break;
+				case 4: StoreManager.Instance.PurchaseProduct("Pelmebex.WaterColors.ColorsFrenzy"); break;
+				case 5: StoreManager.Instance.PurchaseProduct("Pelmebex.WaterColors.CrazyGrids"); break;
+				case 6: StoreManager.Instance.PurchaseProduct("Pelmebex.WaterColors.ProPack"); break;
+				case 7: StoreManager.Instance.PurchaseProduct("Pelmebex.WaterColors.Constelations");break;
+				case 8: StoreManager.Instance.PurchaseProduct("Pelmebex.WaterColors.Xmas");break;
 				}
 				return;
 			}

@@ -183,7 +183,7 @@ namespace ColorFlowGame.Views
                 py += dY;
             }
 
-            var freeButton = new BuyButton(BuyHintsViewModel.FreeHintsText, "Free", 160, 32);
+            var freeButton = new BuyButton(BuyHintsViewModel.FreeHintsText, "Free", 160, 32, false);
             freeButton.y = py;
 
             freeButton.SignalRelease += (b) =>

@@ -31,7 +31,7 @@ namespace ColorFlowGame.Views
 			AddChild(card);
 
 			// Any other notification type leaves the card empty over the background.
-			if (UpdateNotificationViewModel.NotificationType == UpdateNotificationViewModel.UpdateType.FREE_HINTS_ADDED)
+			if (UpdateNotificationViewModel.NotificationType == UpdateNotificationType.FREE_HINTS_ADDED)
 			{
 				freeHintsAddedNotification(card);
 			}

@@ -17,6 +17,36 @@ namespace ColorFlowGame.Model.Generator
     /// </summary>
     public class ColorGraphGenerator
     {
+        /// <summary>
+        /// GetGraph indexes this list (1-based after adjustment, wrapping by Count). Inserting or
+        /// reordering entries changes which layout a given graph id returns. It is declared
+        /// first because the grid and time-trial packs below are loaded from it.
+        /// </summary>
+        internal static List<Func<FlowGraph>> oooldLevels = new List<Func<FlowGraph>>
+        {
+            getSingleColor_9nodes,
+            get2Color_Sherpalau,
+            get2Colors_Sherpalau_X,
+            get2Colors_4Triangles,
+            getV3E2_3_5,
+            getV4E4_1_2,
+            getV5E4_1_2,
+            get2Colors_InnerGoals3x4_AllColors,
+            get2Colors_4x4FirstBridge,
+            get2Colors_4x4Bridges,
+            get2Color4x5Nodes,
+            get2Color3x4Nodes,
+            get2Color4x4NodesWithBridge,
+            get2ColorInnerGoals2x4,
+            get4x4FlowGraph1,
+            get5x5FlowGraph3,
+            get5x5FlowGraph1,
+            get5x5FlowGraph2,
+            get5x4FlowGraph1,
+            get4x5FlowGraph1,
+            get4x4FlowGraph2
+        };
+
         // Designer level pack - lazy initialized
         private static DesignerLevelPack sDesignerPack;
         /// <summary>
@@ -49,35 +79,6 @@ namespace ColorFlowGame.Model.Generator
             {"Pelmebex.WaterColors.ProPack", new LevelPack(6, "Pro Pack", FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Pack.Difficulty.hard"), "pack5-icon", ColorCode.Orange, false, DesignerDefinitions.GetLevelLoader("SixthPackDefinitions"), FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Pack.6.Name"))},
             {"Pelmebex.WaterColors.Constelations", new LevelPack(7, "Constelations", FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Pack.Difficulty.medium"), "pack7-icon", ColorCode.Blue, false, DesignerDefinitions.GetLevelLoader("SeventhPackDefinitions"), FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Pack.7.Name"))},
             {"Pelmebex.WaterColors.Xmas", new LevelPack(8, "Xmas Pack", FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Pack.Difficulty.bonus"), "pack8-icon", ColorCode.Red, false, DesignerDefinitions.GetLevelLoader("EighthPackDefinitions"), FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Pack.8.Name"))}
-        };
-
-        /// <summary>
-        /// GetGraph indexes this list (1-based after adjustment, wrapping by Count). Inserting or
-        /// reordering entries changes which layout a given graph id returns.
-        /// </summary>
-        private static List<Func<FlowGraph>> oooldLevels = new List<Func<FlowGraph>>
-        {
-            getSingleColor_9nodes,
-            get2Color_Sherpalau,
-            get2Colors_Sherpalau_X,
-            get2Colors_4Triangles,
-            getV3E2_3_5,
-            getV4E4_1_2,
-            getV5E4_1_2,
-            get2Colors_InnerGoals3x4_AllColors,
-            get2Colors_4x4FirstBridge,
-            get2Colors_4x4Bridges,
-            get2Color4x5Nodes,
-            get2Color3x4Nodes,
-            get2Color4x4NodesWithBridge,
-            get2ColorInnerGoals2x4,
-            get4x4FlowGraph1,
-            get5x5FlowGraph3,
-            get5x5FlowGraph1,
-            get5x5FlowGraph2,
-            get5x4FlowGraph1,
-            get4x5FlowGraph1,
-            get4x4FlowGraph2
         };
 
         /// <summary>

@@ -1,4 +1,6 @@
-namespace ColorFlowGame.Views.Command
+using ColorFlowGame.Views.Command;
+
+namespace ColorFlowGame.Views
 {
 	public static class CommandExtentions
 	{

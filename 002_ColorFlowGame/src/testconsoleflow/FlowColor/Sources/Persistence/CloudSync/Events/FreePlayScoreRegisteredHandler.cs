@@ -20,7 +20,7 @@ namespace testconsoleflow.FlowColor.Sources.Persistence.CloudSync.Events
 		public override void Handle (FreePlayScoreRegistered message)
 		{
 			Debug.Log ("EventStore -> Free play register store handler");
-			string packId = message.PackId;
+			int packId = message.PackId;
 			LevelPack pack = ColorGraphGenerator.GetAvailablePacks ().FirstOrDefault (p => p.Id == packId);
 			if (pack != null) {
 				bool isNewRecord;

@@ -1,0 +1,9 @@
+namespace ColorFlowGame.ViewModels
+{
+	/// <summary>
+	/// Marks the view model of the in-game page.
+	/// </summary>
+	public interface IInGameViewModel : IBaseViewModel
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace ColorFlowGame.Views
+{
+	/// <summary>
+	/// The phase of a touch being routed to a board element.
+	/// </summary>
+	public enum TouchMode
+	{
+		Started,
+		Moved
+	}
+}
