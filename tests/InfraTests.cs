@@ -26,15 +26,7 @@ public class InfraTests
 
 	static void boot()
 	{
-		EngineLoop.LoadScene(() =>
-		{
-			new GameObject("Futile").AddComponent<Futile>();
-			new GameObject("StoreManager").AddComponent<StoreManager>();
-			var context = new GameObject("SceneContext");
-			context.AddComponent<GameInstaller>();
-			context.AddComponent<Zenject.SceneContext>();
-			new GameObject("Main").AddComponent<FlowGameMain>();
-		});
+		new GameHost().Boot();
 		frames(2);
 	}
 

@@ -19,15 +19,7 @@ public class UiTests
 	{
 		EngineLoop.Reset();
 		PlayerPrefs.DeleteAll();
-		EngineLoop.LoadScene(() =>
-		{
-			new GameObject("Futile").AddComponent<Futile>();
-			new GameObject("StoreManager").AddComponent<StoreManager>();
-			var context = new GameObject("SceneContext");
-			context.AddComponent<GameInstaller>();
-			context.AddComponent<Zenject.SceneContext>();
-			new GameObject("Main").AddComponent<FlowGameMain>();
-		});
+		new GameHost().Boot();
 		frames(2);
 	}
 
