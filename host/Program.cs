@@ -69,7 +69,12 @@ public static class Program
 				return false;
 			case "wait":
 				Need(parts, 1);
-				host.Wait(Number(parts[0]));
+				// Frames take real time, as on a device, so work on other threads (the cloud) moves on meanwhile.
+				for (int frames = (int)Math.Ceiling(Number(parts[0]) / GameHost.FrameStep - 0.001f); frames > 0; frames--)
+				{
+					host.Frame(1);
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(GameHost.FrameStep));
+				}
 				return false;
 			case "screen":
 				Console.Out.Write(host.Screen());

@@ -65,6 +65,7 @@ public class TestStoreManager : IStoreManager
 	
 	public void RestorePurchases()
 	{
+		WatercolorsDebug.Log("TestStoreManager", "RestorePurchases", "Restore asked: the test store keeps no purchases to restore");
 	}
 	
 	private void showConfirmPurchaseDialog(StoreProduct product)

@@ -101,7 +101,7 @@ namespace UnityEngine
 		public void Apply() { }
 	}
 
-	/// <summary>Reads file:// urls (and plain paths) for real; any other url ends with an error.</summary>
+	/// <summary>Reads file:// urls (and plain paths) for real, and Facebook Graph urls through the Facebook stand-in; any other url ends with an error.</summary>
 	public class WWW : IDisposable
 	{
 		public WWW(string url)
@@ -123,6 +123,17 @@ namespace UnityEngine
 					using (var client = new HttpClient())
 					{
 						bytes = client.GetByteArrayAsync(uri).GetAwaiter().GetResult();
+					}
+				}
+				else if (Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.Host == "graph.facebook.com")
+				{
+					// The Graph API is the Facebook stand-in: a picture request answers the url of a local image.
+					string answer = null;
+					Facebook.Unity.FB.API(uri.PathAndQuery, Facebook.Unity.HttpMethod.GET, r => { error = r.Error; answer = r.RawResult; });
+					if (error == null)
+					{
+						var image = System.Text.Json.JsonDocument.Parse(answer).RootElement.GetProperty("data").GetProperty("url").GetString();
+						bytes = File.ReadAllBytes(new Uri(image).LocalPath);
 					}
 				}
 				else

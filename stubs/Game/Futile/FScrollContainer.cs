@@ -189,14 +189,17 @@ public class FScrollContainer : FContainer, FSingleTouchableInterface
 		Move();
 	}
 
-	/// <summary>Ends the drag; the subclass then picks the magnet (SetClosestMagnet).</summary>
+	/// <summary>Hands the end to the control inside first, then ends the drag; the subclass then picks
+	/// the magnet (SetClosestMagnet), which may rebuild the content.</summary>
 	public virtual void HandleSingleTouchEnded(FTouch touch)
 	{
+		PumpTouches();
 		Release();
 	}
 
 	public virtual void HandleSingleTouchCanceled(FTouch touch)
 	{
+		PumpTouches();
 		Release();
 	}
 
@@ -208,6 +211,15 @@ public class FScrollContainer : FContainer, FSingleTouchableInterface
 		_touchManager.isScrolling = false;
 	}
 
+	void PumpTouches()
+	{
+		if (_pumpTouches)
+		{
+			_pumpTouches = false;
+			_touchManager.Update();
+		}
+	}
+
 	void Release()
 	{
 		_isTouchDown = false;
@@ -216,20 +228,16 @@ public class FScrollContainer : FContainer, FSingleTouchableInterface
 		_reachPending = true;
 	}
 
-	/// <summary>Each frame: the inner manager gets the touch the container holds (also the frame it
-	/// ends), then the content follows an animated move or the magnets.</summary>
+	/// <summary>Each frame: the inner manager gets the touch the container holds (its end is handed on
+	/// by the end handlers), then the content follows an animated move or the magnets.</summary>
 	void HandleScrollUpdate()
 	{
-		if (_pumpTouches)
-		{
-			_touchManager.Update();
-			if (!_isTouchDown)
-			{
-				_pumpTouches = false;
-			}
-		}
 		if (_isTouchDown)
 		{
+			if (_pumpTouches)
+			{
+				_touchManager.Update();
+			}
 			return;
 		}
 

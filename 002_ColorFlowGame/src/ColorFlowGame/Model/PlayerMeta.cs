@@ -586,6 +586,8 @@ namespace ColorFlowGame.Model {
 
         public void ResetFriends()
         {
+            mFriends = null;
+            saveFacebookFriends(null);
         }
 		
         #region Persistence

@@ -161,6 +161,8 @@ namespace ColorFlowGame.ViewModels {
         }
         private void touchEnded()
         {
+            ColorFlowGame.Model.Generator.GraphPositioning.ComputeBridges(FlowGraph);
+            NotifyChanged();
         }
     }
 }

@@ -40,6 +40,7 @@ namespace ColorFlowGame.ViewModels
 				GraphEditViewModel.NotifyChanged();
 			});
 			Back = new RelayCommand<object>(p => {
+				store();
 				FlowGameMain.Instance.GoToPage(FlowGamePageType.StartPageView, new StartPageViewModel());
 			});
 			SendLevel = new RelayCommand<object>(p => sendLevel());
@@ -188,11 +189,21 @@ namespace ColorFlowGame.ViewModels
 			return descriptors;
 		}
 
+		/// <summary>
+		/// Puts the edited board into the pack as its current level; the saved designer pack is
+		/// also stored for the next launch.
+		/// </summary>
+		private void store ()
+		{
+			mPack.Initialize(getDescriptors());
+			if (mPack == ColorGraphGenerator.GetDesignerPack())
+				mPack.SaveDesignerLevels();
+		}
+
 		private void play ()
 		{
-			var pack = new DesignerLevelPack();
-			pack.Initialize(getDescriptors());
-			FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(pack, mLevel, GameMode.FreePlay));
+			store();
+			FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(mPack, mLevel, GameMode.FreePlay));
 		}
 
 		/// <summary>
@@ -200,6 +211,7 @@ namespace ColorFlowGame.ViewModels
 		/// </summary>
 		private void sendLevel ()
 		{
+			store();
 			string level = Json.Serialize(GraphEditViewModel.FlowGraph.GetJson());
 			Debug.Log("Sending level " + level);
 			Application.OpenURL("mailto:levels@mail.example?subject=MasterRainbow%20Level&body=" + Uri.EscapeDataString(level));

@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Linq;
+using ColorFlowGame;
+using ColorFlowGame.Model;
+using ColorFlowGame.Model.Generator;
+using ColorFlowGame.ViewModels;
+using ColorFlowGame.Views;
+using ColorFlowGame.Views.Command;
+using ColorFlowGame.Views.Controls;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The play jobs from the start page: packs, levels, playing and solving, the chart, the first
+/// pack's suggestions and the time trial.
+/// </summary>
+public class JobsPlayTests
+{
+	readonly GameHost mHost = new GameHost();
+
+	public JobsPlayTests()
+	{
+		EngineLoop.Reset();
+		PlayerPrefs.DeleteAll();
+		mHost.Boot();
+		mHost.TapLabel("Not now");
+		for (int i = 0; i < 3; i++) { mHost.Wait(2); mHost.TapLabel("Ok"); }
+		mHost.Wait(3);
+	}
+
+	string top() { return FSceneManager.Instance.TopScene().GetType().Name; }
+
+	InGameViewModel game() { return ((InGameView)FSceneManager.Instance.TopScene()).InGameViewModel; }
+
+	void openFirstPack()
+	{
+		mHost.TapLabel("Packs"); mHost.Wait(3);
+		mHost.Tap(0, 0); mHost.Wait(3);
+	}
+
+	[Fact]
+	public void PackListOpensFreePackRefusesLockedOneAndGoesBack()
+	{
+		openFirstPack();
+		Assert.Equal("PackLevelsView", top());
+		mHost.Key(KeyCode.Escape); mHost.Wait(2);
+		Assert.Equal("PackListView", top());
+		mHost.Drag(100, 0, -100, 5); mHost.Wait(2);
+		mHost.Tap(0, 0); mHost.Wait(2);
+		Assert.Equal("InfoPopup", top());
+		mHost.TapLabel("Ok"); mHost.Wait(2);
+		mHost.Key(KeyCode.Escape); mHost.Wait(2);
+		Assert.Equal("StartPageView", top());
+	}
+
+	[Fact]
+	public void LevelPageScrollsRefusesLockedLevelAndOpensLevelOne()
+	{
+		openFirstPack();
+		mHost.Drag(100, 0, -100, 5); mHost.Wait(2);
+		mHost.Tap(-75, 95); mHost.Wait(2);
+		Assert.Equal("PackLevelsView", top());
+		mHost.Drag(-100, 0, 100, 5); mHost.Wait(2);
+		mHost.Tap(-75, 95); mHost.Wait(3);
+		Assert.Equal("InGameView", top());
+		Assert.Equal(1, game().Level);
+	}
+
+	[Fact]
+	public void SolvingLevelOneByDragsScoresEarnsAnAchievementAndOffersNextAndReplay()
+	{
+		bool high;
+		var pack = ColorGraphGenerator.GetAvailablePacks()[0];
+		for (int l = 2; l <= 15; l++) PlayerMeta.Instance.RegisterScore(pack, l, LevelScoreType.Perfect, 1, out high);
+		openFirstPack();
+		mHost.Tap(-75, 95); mHost.Wait(3);
+		var g = game().GraphViewModel;
+		mHost.Drag(-56, 13, -54, 90);
+		Assert.Equal((ColorCode?)ColorCode.Blue, g.FlowGraph.Nodes.First(n => n.Tag == "1").Color.CurrentColor);
+		mHost.Tap(0, -216);
+		Assert.Equal(0, g.FlowGraph.Moves);
+		mHost.Tap(106, 206); mHost.Wait(1);
+		Assert.Equal("ColorChartPopup", top());
+		mHost.Tap(-130, -230); mHost.Wait(1);
+		float[] path = { -56, 13, -54, 90, -56, 90, 56, 92, 56, 90, 54, 13, 56, 13, 0, -25, 0, -25, -56, -63, -56, -63, -54, -140, -56, -140, 56, -138, 56, -140, 54, -63 };
+		for (int i = 0; i < path.Length; i += 4) mHost.Drag(path[i], path[i + 1], path[i + 2], path[i + 3]);
+		mHost.Wait(2);
+		Assert.Equal("AchievementPopup", top());
+		Assert.Equal(8, PlayerMeta.Instance.GetScore(pack.Name, 1).BestMoves);
+		Assert.True(mHost.TapLabel("Replay")); mHost.Wait(2);
+		Assert.Equal(0, game().GraphViewModel.FlowGraph.Moves);
+		mHost.Tap(110, -216); mHost.Wait(3);
+		Assert.Equal(2, game().Level);
+	}
+
+	[Fact]
+	public void TappingTheEmptyGoalOfLevelThreeShowsTheNoDragSuggestion()
+	{
+		var pack = ColorGraphGenerator.GetAvailablePacks()[0];
+		FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(pack, 3, GameMode.FreePlay));
+		mHost.Wait(3);
+		mHost.Tap(0, -120); mHost.Wait(1);
+		Assert.True(shown<NoDragMarkedNodesSuggestion>(Futile.stage));
+	}
+
+	[Fact]
+	public void TimeTrialCountsDownAndEndsOnTheTrialPage()
+	{
+		mHost.TapLabel("Time trial"); mHost.Wait(3);
+		mHost.TapLabel("30 seconds"); mHost.Wait(3);
+		Assert.Equal(GameMode.TimeTrial30Seconds, game().GameMode);
+		Assert.Equal("Time Trial", game().Pack.Name);
+		mHost.Wait(28);
+		Assert.Equal("EndTimeTrialPopup", top());
+		mHost.TapLabel("Done"); mHost.Wait(3);
+		Assert.Equal("TimeTrialView", top());
+	}
+
+	static bool shown<T>(FContainer c)
+	{
+		return c.children.Any(n => n is T || (n is FContainer f && shown<T>(f)));
+	}
+}
