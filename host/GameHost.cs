@@ -97,20 +97,23 @@ public class GameHost
 		return false;
 	}
 
-	/// <summary>A touch began at the first point, moved there from the second over several frames, ended there.</summary>
-	public void Drag(float x1, float y1, float x2, float y2)
+	/// <summary>One touch: began at the first point, moved through each next point over several frames, ended at the last.</summary>
+	public void Drag(params float[] points)
 	{
-		var from = new Vector2(x1, y1);
-		var to = new Vector2(x2, y2);
-		Touch(TouchPhase.Began, from, Vector2.zero);
-		var last = from;
-		for (int i = 1; i <= DragSteps; i++)
+		var last = new Vector2(points[0], points[1]);
+		Touch(TouchPhase.Began, last, Vector2.zero);
+		for (int p = 2; p + 1 < points.Length; p += 2)
 		{
-			var at = Vector2.Lerp(from, to, i / (float)DragSteps);
-			Touch(TouchPhase.Moved, at, at - last);
-			last = at;
+			var from = last;
+			var to = new Vector2(points[p], points[p + 1]);
+			for (int i = 1; i <= DragSteps; i++)
+			{
+				var at = Vector2.Lerp(from, to, i / (float)DragSteps);
+				Touch(TouchPhase.Moved, at, at - last);
+				last = at;
+			}
 		}
-		Touch(TouchPhase.Ended, to, Vector2.zero);
+		Touch(TouchPhase.Ended, last, Vector2.zero);
 	}
 
 	private void Touch(TouchPhase phase, Vector2 stagePoint, Vector2 stageDelta)

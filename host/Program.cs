@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class Program
 {
-	private const string Usage = "commands: tap X Y | tap \"Label\" | drag X1 Y1 X2 Y2 | key NAME | wait SECONDS | screen | quit";
+	private const string Usage = "commands: tap X Y | tap \"Label\" | drag X1 Y1 X2 Y2 [X3 Y3 ...] | key NAME | wait SECONDS | screen | quit";
 
 	public static int Main(string[] args)
 	{
@@ -58,8 +58,8 @@ public static class Program
 				}
 				return false;
 			case "drag":
-				Need(parts, 4);
-				host.Drag(Number(parts[0]), Number(parts[1]), Number(parts[2]), Number(parts[3]));
+				if (parts.Length < 4 || parts.Length % 2 != 0) throw new FormatException("drag takes pairs of numbers");
+				host.Drag(Array.ConvertAll(parts, Number));
 				return false;
 			case "key":
 				Need(parts, 1);
