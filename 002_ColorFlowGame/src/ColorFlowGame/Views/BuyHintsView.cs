@@ -197,7 +197,7 @@ namespace ColorFlowGame.Views
                 this.mTipsContainer.AddChild(freeButton);
 
 
-                if (ColorFlowGame.ViewModels.BuyHintsViewModel.ShowFreeHintsNotification)
+                if (this.BuyHintsViewModel.ShowFreeHintsNotification)
                 {
                     var label = new Label(Theme.Instance.RootkitFont, FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Store.GetFreeHints"));
                     label.color = Theme.Instance.SuggestionTextColor;
