@@ -12,7 +12,7 @@ using Xunit;
 
 /// <summary>
 /// The play jobs from the start page: packs, levels, playing and solving, the chart, the first
-/// pack's suggestions and the time trial.
+/// pack's suggestions, the last level's next pack, the new-pack teaser and the time trial.
 /// </summary>
 public class JobsPlayTests
 {
@@ -104,20 +104,58 @@ public class JobsPlayTests
 	}
 
 	[Fact]
-	public void TimeTrialCountsDownAndEndsOnTheTrialPage()
+	public void TimeTrialAdvancesOnASolvedLevelAndEndsWithTheBestScoreListed()
 	{
+		ColorGraphGenerator.TimeTrialPack = new LevelPack(0, "Time Trial", "", "", 0, false, DesignerDefinitions.GetLevelLoader("TimeTrialPackDefinitions"), "");
+		Random.InitState(35);
 		mHost.TapLabel("Time trial"); mHost.Wait(3);
 		mHost.TapLabel("30 seconds"); mHost.Wait(3);
-		Assert.Equal(GameMode.TimeTrial30Seconds, game().GameMode);
-		Assert.Equal("Time Trial", game().Pack.Name);
-		mHost.Wait(28);
-		Assert.Equal("EndTimeTrialPopup", top());
+		mHost.Drag(-56, 13, -54, 90, 56, 92, 54, 13, 0, -25, -56, -63, -54, -140, 56, -138, 54, -63); mHost.Wait(1);
+		Assert.Equal(2, game().Level);
+		mHost.Wait(27);
+		Assert.Contains("\"You completed 1 levels in 30 seconds\"", mHost.Screen());
+		Assert.Equal(1, PlayerMeta.Instance.GetTimeTrialScore(GameMode.TimeTrial30Seconds));
 		mHost.TapLabel("Done"); mHost.Wait(3);
 		Assert.Equal("TimeTrialView", top());
+		Assert.True(shown<FLabel>(Futile.stage, "1 levels completed"));
 	}
 
-	static bool shown<T>(FContainer c)
+	[Fact]
+	public void SolvingTheFirstPacksLastLevelOffersTheNextPack()
 	{
-		return c.children.Any(n => n is T || (n is FContainer f && shown<T>(f)));
+		bool high;
+		var pack = ColorGraphGenerator.GetAvailablePacks()[0];
+		for (int l = 1; l < 45; l++) PlayerMeta.Instance.RegisterScore(pack, l, LevelScoreType.Perfect, 1, out high);
+		FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(pack, 45, GameMode.FreePlay));
+		mHost.Wait(3);
+		mHost.Drag(0, -15, -52, 7, -98, 57, -60, 95, 2, 105, 60, 95, 100, 55);
+		mHost.Drag(2, 33, -40, 55, -98, 57, -40, 55, 2, 33, 42, 55, 100, 55);
+		mHost.Drag(0, -15, -50, -43, -96, -73, -108, -117, -78, -155);
+		mHost.Drag(0, -115, -28, -153, -78, -155);
+		mHost.Drag(0, -115, 30, -79, 98, -75, 108, -121);
+		mHost.Drag(0, -115, -32, -81, -96, -73, -50, -43, 0, -15, 50, -43, 98, -75, 30, -79, 0, -115, 36, -155, 82, -155);
+		mHost.Wait(2);
+		Assert.True(mHost.TapLabel("Next pack")); mHost.Wait(3);
+		Assert.Equal(2, game().Pack.Id);
+		Assert.Equal(1, game().Level);
+	}
+
+	[Fact]
+	public void AnUpgradingPlayerGetsTheNewPackTeaserWhoseTapOffersTheXmasPack()
+	{
+		EngineLoop.Reset();
+		UpdateNotifier.IsNewInstall = false;
+		SecureStorage.DeleteKey("UpdateFeatureShown.XmasPackAdded");
+		mHost.Boot(); mHost.Wait(3);
+		mHost.TapLabel("Packs"); mHost.Wait(3);
+		Assert.True(shown<NewPackNotification>(Futile.stage));
+		mHost.Tap(0, -45); mHost.Wait(2);
+		Assert.Equal("ConfirmationPopup", top());
+		Assert.Contains("Xmas Pack", mHost.Screen());
+	}
+
+	static bool shown<T>(FContainer c, string text = null)
+	{
+		return c.children.Any(n => n is T && (text == null || (n as FLabel).text == text) || n is FContainer f && shown<T>(f, text));
 	}
 }
