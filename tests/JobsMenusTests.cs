@@ -114,7 +114,9 @@ public class JobsMenusTests
 		Assert.Equal(Assets.FlowColor.Sources.Utils.Platform.StoreLink, Application.LastOpenedURL);
 		tap("Send levels");
 		Assert.StartsWith("mailto:", Application.LastOpenedURL);
-		Assert.EndsWith("&body=" + ColorGraphGenerator.GetDesignerPack().SaveDesignerLevels(), Application.LastOpenedURL);
+		// The mail body is the designer levels' text with its quotes sent as line breaks.
+		string body = Application.LastOpenedURL.Substring(Application.LastOpenedURL.IndexOf("&body=") + 6);
+		Assert.Equal(ColorGraphGenerator.GetDesignerPack().SaveDesignerLevels(), Uri.UnescapeDataString(body).Replace("\r\n", "\""));
 		h.Key(KeyCode.Escape);
 		Assert.True(Application.HasQuit);
 	}

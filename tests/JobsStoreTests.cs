@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using ColorFlowGame;
 using ColorFlowGame.Model;
 using ColorFlowGame.Model.Generator;
+using ColorFlowGame.Views.Controls;
 using testconsoleflow.FlowColor.Sources.Persistence.CloudSync;
 using testconsoleflow.FlowColor.Sources.Persistence.CloudSync.Events;
 using UnityEngine;
@@ -122,6 +124,8 @@ public class JobsStoreTests
 		tap("Unlock");
 		Assert.Equal(4, hints());
 		Assert.True(Hint.IsHintUnlocked(1, 0, 0));
+		var card = ((FScrollContainer)((FContainer)FSceneManager.Instance.TopScene()).children.Single(c => c is FScrollContainer)).contentContainer.children.OfType<AnimatedTipCard>().Single();
+		Assert.True(card.Animation.GraphView.Cursor.isVisible);
 		var events = new EventStore();
 		events.Load();
 		Assert.Contains(events.GetEvents(), e => e is HintUsed);

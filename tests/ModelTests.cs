@@ -117,4 +117,27 @@ public class ModelTests
 		Assert.InRange(bridges[0].LineT, 0.4f, 0.6f);
 		Assert.NotEqual(0f, bridges[0].IntersectAngle);
 	}
+
+	[Fact]
+	public void ShippedHintMovesSolveTheirLevelsInBestStrokes()
+	{
+		// The time trial's grid layouts behind the hints are laid out on the screen.
+		UnityEngine.EngineLoop.Reset();
+		new GameHost().Boot();
+		// The time trial (key 0) shares the first pack's hints, in its shuffled level order.
+		string[] loaders = { null, "FirstPackDefinitions", "SecondPackDefinitions" };
+		foreach (var pack in AnimatedHintDefinitions.Hints.Where(p => p.Key > 0))
+		{
+			List<FlowGraph> levels = DesignerDefinitions.GetLevelLoader(loaders[pack.Key]);
+			for (int l = 0; l < pack.Value.Count; l++)
+			{
+				var moves = pack.Value[l].Where(h => h.MoveSequence != null).SelectMany(h => h.MoveSequence).ToList();
+				if (moves.Count == 0)
+					continue;
+				var behaviour = new ColorFlowBehaviour(levels[l], null);
+				moves.ForEach(m => stroke(behaviour, levels[l], m.ToArray()));
+				Assert.True(new GameStatus(levels[l]).GameGoalAchieved && levels[l].Moves <= levels[l].Best, pack.Key + "/" + (l + 1));
+			}
+		}
+	}
 }
