@@ -82,11 +82,16 @@ public class JobsStoreTests
 	[Fact]
 	public void ALockedPackIsBoughtFromThePackListAndStaysBought()
 	{
-		bool high;
-		PlayerMeta.Instance.RegisterScore(ColorGraphGenerator.freePacks[2], 45, LevelScoreType.Completed, 9, out high);
+		var grid = ColorGraphGenerator.freePacks[2];
+		Assert.Equal(45, grid.LevelCount);
+		FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new ColorFlowGame.ViewModels.InGameViewModel(grid, 45, GameMode.FreePlay));
+		h.Wait(3);
+		h.Drag(-20, -125, -60, -123, -58, -85, -20, -83, -18, -45, -60, -43, -58, -5, 0, 35, 60, 75);
+		h.Drag(20, -125, 60, -123, 58, -85, 20, -83, 18, -45, 60, -43, 58, -5, 0, 35, -60, 75);
+		h.Wait(2);
+		tap("Select pack", 3);
 		var pack = ColorGraphGenerator.paidPacks["Pelmebex.WaterColors.ColorsFrenzy"];
-		tap("Packs");
-		for (int i = 0; i < 3; i++) { h.Drag(100, 0, -120, 0); h.Wait(1); }
+		h.Drag(100, 0, -120, 0); h.Wait(1);
 		tap("Colors Frenzy");
 		tap("Cancel");
 		Assert.True(ColorGraphGenerator.GetAvailablePacks().Contains(pack) && pack.IsLocked);

@@ -5,9 +5,9 @@ namespace ColorFlowGame.Model.Generator
 {
 	/// <summary>
 	/// Turns a pack definition name into that pack's levels. Three names have no definition file:
-	/// the Grid Pack is made of the generator's grid layouts; the time trial takes the first
-	/// pack's levels and then the grid layouts; the Xmas pack takes the Xmas levels of the other
-	/// packs.
+	/// the Grid Pack's 45 levels come from ColorGraphGenerator.GetGraph, which wraps its level
+	/// numbers over the generator's grid layouts; the time trial takes the first pack's levels and
+	/// then each grid layout once; the Xmas pack takes the Xmas levels of the other packs.
 	/// </summary>
 	public static class DesignerDefinitions
 	{
@@ -20,7 +20,7 @@ namespace ColorFlowGame.Model.Generator
 				case "SecondPackDefinitions":
 					return load(SecondPackDefinitions.Levels);
 				case "ThirdPackDefinitions":
-					return gridLevels();
+					return Enumerable.Range(1, 45).Select(ColorGraphGenerator.GetGraph).ToList();
 				case "FourthPackDefinitions":
 					return load(FourthPackDefinitions.Levels);
 				case "FifthPackDefinitions":
