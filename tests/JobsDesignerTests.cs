@@ -76,6 +76,10 @@ public class JobsDesignerTests
 		h.Key(KeyCode.UpArrow);
 		Assert.Equal(new Vector2(100, -59.5f), g.Nodes[3].Position);
 		Assert.Equal(0.429f, g.Edges[1].Bridges[0].LineT, 3);
+		h.Drag(0, -120, 100, -100); // on the empty canvas: moves the selected node, adds none
+		Assert.Equal(4, g.Nodes.Count);
+		Assert.Equal(new Vector2(100, -100), g.Nodes[3].Position);
+		Assert.True(h.TapLabel("M"));
 		h.Wait(1);
 		h.Tap(0, 100);
 		h.Wait(1);
@@ -113,18 +117,28 @@ public class JobsDesignerTests
 	}
 
 	[Fact]
-	public void SentLevelsAreMailedAndKeptForTheNextLaunch()
+	public void ASolvedLevelIsKeptForTheNextLaunchAndMailed()
 	{
 		twoJoinedNodes();
+		Assert.True(h.TapLabel("C"));
+		h.Wait(1);
+		h.Tap(60, 0);
+		Assert.True(h.TapLabel("G"));
 		Assert.True(h.TapLabel("SendLevel"));
 		Assert.Contains("%22x%22%3A60", Application.LastOpenedURL);
+		h.Tap(112, -215);
+		h.Wait(1);
+		h.Drag(-30, 0, 30, 2);
+		h.Wait(2);
+		Assert.True(h.TapLabel("Select pack"));
+		h.Wait(1);
+		launch();
+		designer();
+		Assert.Single(board().Edges);
 		h.Key(KeyCode.Escape);
 		h.Wait(1);
 		Assert.True(h.TapLabel("Send levels"));
 		Assert.StartsWith("mailto:", Application.LastOpenedURL);
-		Assert.Contains("%5C%22x%5C%22:60", Application.LastOpenedURL);
-		launch();
-		designer();
-		Assert.Single(board().Edges);
+		Assert.Contains("%5C%22x%5C%22:30", Application.LastOpenedURL);
 	}
 }

@@ -5,12 +5,13 @@ using ColorFlowGame.Model.Generator;
 namespace ColorFlowGame.Model
 {
 	/// <summary>
-	/// The levels made in the designer. They are kept in secure storage under DesignerPackName,
-	/// which is also the pack's name for scores.
+	/// The levels made in the designer. They are kept in secure storage under cLevelsKey; the
+	/// pack's name, DesignerPackName, is the key PlayerMeta keeps the pack's scores under.
 	/// </summary>
 	public class DesignerLevelPack : LevelPack
 	{
 		public const string DesignerPackName = "DesignerLevels";
+		const string cLevelsKey = "DesignerLevelDefinitions";
 
 		List<LevelDescriptor> mDescriptors = new List<LevelDescriptor>();
 
@@ -25,7 +26,7 @@ namespace ColorFlowGame.Model
 		public void Initialize()
 		{
 			var descriptors = new List<LevelDescriptor>();
-			string text = SecureStorage.GetString(DesignerPackName, string.Empty);
+			string text = SecureStorage.GetString(cLevelsKey, string.Empty);
 			var saved = text.Length > 0 ? Json.Deserialize(text) as List<object> : null;
 			if (saved != null)
 			{
@@ -55,7 +56,7 @@ namespace ColorFlowGame.Model
 		{
 			var entries = mDescriptors.Select(d => (object)new Dictionary<string, object> { { "Name", d.Name }, { "Definition", d.Definition } }).ToList();
 			string text = Json.Serialize(entries);
-			SecureStorage.SetString(DesignerPackName, text);
+			SecureStorage.SetString(cLevelsKey, text);
 			SecureStorage.Save();
 			return text;
 		}

@@ -33,7 +33,7 @@ namespace ColorFlowGame.ViewModels
 			mLevel = Mathf.Clamp(level, 1, pack.LevelCount + 1);
 			GraphEditViewModel = createBoard();
 
-			TouchStarted = new RelayCommand<object>(p => addNode());
+			TouchStarted = new RelayCommand<object>(p => addNode(), p => !GraphEditViewModel.MoveNodes);
 			TouchMoved = new RelayCommand<object>(p => moveSelectedNode(), p => GraphEditViewModel.MoveNodes && GraphEditViewModel.SelectedNode != null);
 			TouchEnded = new RelayCommand<object>(p => {
 				GraphPositioning.ComputeBridges(GraphEditViewModel.FlowGraph);
@@ -89,7 +89,7 @@ namespace ColorFlowGame.ViewModels
 		}
 
 		/// <summary>
-		/// A tap on the empty canvas adds a node there and selects it.
+		/// A tap on the empty canvas adds a node there and selects it, except in move mode.
 		/// </summary>
 		public ICommand TouchStarted { get; private set; }
 
