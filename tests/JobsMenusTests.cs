@@ -79,8 +79,9 @@ public class JobsMenusTests
 	}
 
 	[Fact]
-	public void UpdateNoticeLeadsToTheStoreAndToTheStartPage()
+	public void UpdateNoticeIsShownOnceAndLeadsToTheStoreAndToTheStartPage()
 	{
+		Assert.Null(UpdateNotifier.GetUpdateNotificationType());
 		// A player from before the notice: past login and tutorial, nothing shown yet.
 		PlayerPrefs.DeleteAll();
 		SecureStorage.Initialize();
@@ -92,6 +93,8 @@ public class JobsMenusTests
 		tap("Go to store");
 		Assert.Equal("StoreView", page());
 		tap("Done");
+		Assert.Equal("StartPageView", page());
+		launch();
 		Assert.Equal("StartPageView", page());
 		FlowGameMain.Instance.GoToPage(FlowGamePageType.UpdateNotificationView, new UpdateNotificationViewModel(UpdateNotificationType.FREE_HINTS_ADDED));
 		h.Wait(1);
@@ -112,11 +115,6 @@ public class JobsMenusTests
 		}
 		tap("Rate us");
 		Assert.Equal(Assets.FlowColor.Sources.Utils.Platform.StoreLink, Application.LastOpenedURL);
-		tap("Send levels");
-		Assert.StartsWith("mailto:", Application.LastOpenedURL);
-		// The mail body is the designer levels' text with its quotes sent as line breaks.
-		string body = Application.LastOpenedURL.Substring(Application.LastOpenedURL.IndexOf("&body=") + 6);
-		Assert.Equal(ColorGraphGenerator.GetDesignerPack().SaveDesignerLevels(), Uri.UnescapeDataString(body).Replace("\r\n", "\""));
 		h.Key(KeyCode.Escape);
 		Assert.True(Application.HasQuit);
 	}

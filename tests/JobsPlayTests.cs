@@ -114,6 +114,7 @@ public class JobsPlayTests
 		Assert.Equal(2, game().Level);
 		mHost.Wait(27);
 		Assert.Contains("\"You completed 1 levels in 30 seconds\"", mHost.Screen());
+		Assert.Contains("\"New record!\"", mHost.Screen());
 		Assert.Equal(1, PlayerMeta.Instance.GetTimeTrialScore(GameMode.TimeTrial30Seconds));
 		mHost.TapLabel("Done"); mHost.Wait(3);
 		Assert.Equal("TimeTrialView", top());

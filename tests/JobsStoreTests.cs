@@ -56,16 +56,10 @@ public class JobsStoreTests
 		tap("*20 hints");
 		tap("Ok");
 		Assert.Equal(20, hints());
+		Assert.Equal(20, new ProductManager().Hints);
 		Assert.Contains("\"20 hints\"", h.Screen());
 		tap("Done");
 		Assert.Equal("PackListView", page());
-
-		FlowGameMain.Instance.GoToPage(FlowGamePageType.UpdateNotificationView, new ColorFlowGame.ViewModels.UpdateNotificationViewModel(UpdateNotificationType.FREE_HINTS_ADDED));
-		h.Wait(1);
-		tap("Go to store");
-		Assert.Equal("StoreView", page());
-		tap("Done");
-		Assert.Equal("StartPageView", page());
 	}
 
 	[Fact]

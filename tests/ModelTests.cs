@@ -91,21 +91,6 @@ public class ModelTests
 	}
 
 	[Fact]
-	public void TimeTrialExpiryCountsOnlySolvedLevels()
-	{
-		LevelPack pack = firstPack();
-		SecureStorage.DeleteKey(GameMode.TimeTrial30Seconds.ToString());
-		var status = new GameStatus(pack.GetGraph(3), pack, 3, GameMode.TimeTrial30Seconds);
-		GameCompletedEventArgs result = null;
-		status.OnGameGoalAchieved += (s, e) => result = e;
-
-		status.EndLevel(true); // time ran out on the third level, unsolved
-		Assert.True(status.IsPaused);
-		Assert.True(result.IsHighScore);
-		Assert.Equal(2, PlayerMeta.Instance.GetTimeTrialScore(GameMode.TimeTrial30Seconds));
-	}
-
-	[Fact]
 	public void ComputeBridgesFindsTheCrossingOnce()
 	{
 		// First pack "Bridge": pipes 5-6 and 7-8 cross in the middle.

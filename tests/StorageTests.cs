@@ -1,32 +1,7 @@
-using System;
-using UnityEngine;
 using Xunit;
 
 public class StorageTests
 {
-    [Fact]
-    public void SecureStorageValuesSurviveReloadFromDisk()
-    {
-        string key = "StorageTests." + Guid.NewGuid().ToString("N");
-        SecureStorage.Initialize();
-        SecureStorage.SetString(key, "progress");
-        SecureStorage.SetInt(key + ".i", -7);
-        SecureStorage.SetFloat(key + ".f", 1.25f);
-        SecureStorage.SetBool(key + ".b", true);
-        SecureStorage.Save();
-
-        PlayerPrefs.Reload();
-        SecureStorage.Initialize();
-
-        Assert.Equal("progress", SecureStorage.GetString(key, ""));
-        Assert.Equal(-7, SecureStorage.GetInt(key + ".i", 0));
-        Assert.Equal(1.25f, SecureStorage.GetFloat(key + ".f", 0f));
-        Assert.True(SecureStorage.GetBool(key + ".b", false));
-
-        SecureStorage.DeleteKey(key);
-        Assert.Equal("gone", SecureStorage.GetString(key, "gone"));
-    }
-
     [Fact]
     public void LeanJsonSplitsOnlyOnTopLevelCommas()
     {

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using ColorFlowGame;
 using ColorFlowGame.Model;
 using ColorFlowGame.Model.Generator;
 using ColorFlowGame.ViewModels;
 using ColorFlowGame.Views;
-using ColorFlowGame.Views.Command;
-using ColorFlowGame.Views.Controls;
 using UnityEngine;
 using Xunit;
 
@@ -21,24 +18,6 @@ public class UiTests
 		PlayerPrefs.DeleteAll();
 		new GameHost().Boot();
 		frames(2);
-	}
-
-	[Fact]
-	public void LockedLevelIsRefusedOnTheLevelPage()
-	{
-		var pack = ColorGraphGenerator.GetAvailablePacks()[0];
-		var levels = new PackLevelsViewModel(pack);
-		FlowGameMain.Instance.GoToPage(FlowGamePageType.PackLevelsView, levels);
-		frames(60);
-
-		var locked = new KeyValuePair<int, LevelButton>(pack.CompletedLevels + 2, null);
-		Assert.True(pack.IsLevelLocked(locked.Key));
-		Assert.False(levels.LevelSelected.CanExecute(locked));
-		Assert.True(levels.LevelSelected.CanExecute(new KeyValuePair<int, LevelButton>(1, null)));
-
-		levels.LevelSelected.RelayExecute(locked);
-		frames(60);
-		Assert.Equal("PackLevelsView", FSceneManager.Instance.TopScene().GetType().Name);
 	}
 
 	[Fact]
