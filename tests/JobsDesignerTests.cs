@@ -86,7 +86,7 @@ public class JobsDesignerTests
 		h.Tap(0, 100);
 		h.Tap(0, 100);
 		Assert.Equal(4, board().Nodes.Count);
-		h.Key(KeyCode.Escape);
+		h.Tap(-106, 211);
 		h.Wait(1);
 		Assert.True(h.TapLabel("Packs"));
 		h.Wait(3);
@@ -101,7 +101,7 @@ public class JobsDesignerTests
 	}
 
 	[Fact]
-	public void PlayOpensTheDesignedLevelAndEscapeReturnsToIt()
+	public void PlayOpensTheDesignedLevelAndTheBackArrowReturnsToIt()
 	{
 		twoJoinedNodes();
 		h.Tap(112, -215);
@@ -109,7 +109,7 @@ public class JobsDesignerTests
 		var game = ((InGameView)FSceneManager.Instance.TopScene()).InGameViewModel;
 		Assert.IsType<DesignerLevelPack>(game.Pack);
 		Assert.Single(game.GraphViewModel.FlowGraph.Edges);
-		h.Key(KeyCode.Escape);
+		h.Tap(-106, 206);
 		h.Wait(1);
 		Assert.Equal("GraphEditorView", page());
 		Assert.Equal(new Vector2(30, 0), board().Nodes[1].Position);

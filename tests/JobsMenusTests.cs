@@ -130,7 +130,7 @@ public class JobsMenusTests
 		h.Wait(2);
 		Assert.False(cards[0].Animation.GraphView.Cursor.isVisible);
 		Assert.True(cards[1].Animation.GraphView.Cursor.isVisible);
-		h.Key(KeyCode.Escape);
+		h.Tap(-106, 211);
 		h.Wait(1);
 		Assert.Equal("StartPageView", page());
 	}

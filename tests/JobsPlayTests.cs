@@ -43,13 +43,13 @@ public class JobsPlayTests
 	{
 		openFirstPack();
 		Assert.Equal("PackLevelsView", top());
-		mHost.Key(KeyCode.Escape); mHost.Wait(2);
+		mHost.Tap(-106, 211); mHost.Wait(2);
 		Assert.Equal("PackListView", top());
 		mHost.Drag(100, 0, -100, 5); mHost.Wait(2);
 		mHost.Tap(0, 0); mHost.Wait(2);
 		Assert.Equal("InfoPopup", top());
 		mHost.TapLabel("Ok"); mHost.Wait(2);
-		mHost.Key(KeyCode.Escape); mHost.Wait(2);
+		mHost.Tap(-106, 211); mHost.Wait(2);
 		Assert.Equal("StartPageView", top());
 	}
 

@@ -46,6 +46,7 @@ namespace ColorFlowGame.Views
             AddBackButton();
 
             mBackButton.SignalRelease += (b)=>GraphEditorViewModel.Back.RelayExecute();
+            AddChild(mBackButton);
 
             addCanvasDelimiters();
 

@@ -46,6 +46,7 @@ namespace ColorFlowGame.Views
             {
                 HowToPlayViewModel.Back.RelayExecute(null);
             };
+            AddChild(mBackButton);
 
             AddPageTitle(FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.HowToPlay.Title"));
 

@@ -1054,6 +1054,8 @@ namespace ColorFlowGame.Views
         void addButtons()
         {
             AddBackButton();
+            mBackButton.SignalRelease += button => goBack();
+            ContentContainer.AddChild(mBackButton);
 
             mColorChartButton = new FButton("tips_colors", "tips_colors", "tips_colors", "ClickSound");
             mColorChartButton.hitRect = FlowGameMain.ButtonHitRect;

@@ -143,6 +143,7 @@ namespace ColorFlowGame.Views
 			{
 				this.goBack();
 			};
+			AddChild(mBackButton);
 			
 			AddPageTitle(this.PackLevelsViewModel.Pack.Name);
 			

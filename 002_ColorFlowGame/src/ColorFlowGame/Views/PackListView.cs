@@ -184,6 +184,7 @@ namespace ColorFlowGame.Views
 			{
 				CommandExtentions.RelayExecute(PackListViewModel.Back, null);
 			};
+			AddChild(mBackButton);
 			
 			AddPageTitle(FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.PackList.Title"));
 			

@@ -43,6 +43,7 @@ namespace ColorFlowGame.Views
 			mBackButton.SignalRelease += delegate(FButton b) {
 				TimeTrialViewModel.Back.RelayExecute();
 			};
+			AddChild(mBackButton);
 			AddPageTitle(FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.TimeTrial.Title"));
 
 			addTimeTrialButtons();
