@@ -156,7 +156,7 @@ public class TalsaRel
                     // Any other argument is marshaled as a struct; it must be a blittable or
                     // layout-attributed value type or StructureToPtr throws.
                     IntPtr pStruct = Marshal.AllocHGlobal(Marshal.SizeOf(arg.GetType()));
-                    Marshal.StructureToPtr(arg, pStruct, true);
+                    Marshal.StructureToPtr(arg, pStruct, false);
                     arrArgs.Add(pStruct);
                 }
             }
