@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using ColorFlowGame.Model;
 using ColorFlowGame.Views;
@@ -104,8 +105,12 @@ public class AdManager : MonoBehaviour
 
 	public bool HasNet()
 	{
-		// Treated as offline until a verifier is assigned, so rewarded interstitials are refused
-		// without one.
+		// The verifier is looked up in the scene; without one the device is treated as offline,
+		// so rewarded interstitials are refused.
+		if (internetReachabilityVerifier == null)
+		{
+			internetReachabilityVerifier = FindObjectOfType<InternetReachabilityVerifier>();
+		}
 		if (internetReachabilityVerifier == null)
 		{
 			return false;
@@ -246,7 +251,7 @@ public class AdManager : MonoBehaviour
 
 			// Parsed as double then truncated, so "3.7" grants 3; a missing field or non-number
 			// throws.
-			int amount = (int)double.Parse(splits[1]);
+			int amount = (int)double.Parse(splits[1], CultureInfo.InvariantCulture);
 			string currency = splits[2];
 
 			AndroidLogger.Log("Rewarded: " + amount + " " + currency);
