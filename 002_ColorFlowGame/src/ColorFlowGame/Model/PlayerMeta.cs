@@ -317,8 +317,8 @@ namespace ColorFlowGame.Model {
                         {
                             Debug.Log("PlayerMeta -> Starting find friends request");
 
-                            // The failure callback of this second request is a no-op, so the
-                            // caller's failure action is not invoked from here.
+                            // The failure callback of this second request passes the failure
+                            // on to the caller's failure action.
                             FlowGameMain.Instance.GetFacebookFriendsProgress(FacebookId, facebookFriendList,
                                 friends =>
                                 {
@@ -342,7 +342,13 @@ namespace ColorFlowGame.Model {
                                     }
 
                                 },
-                                () => { });
+                                () =>
+                                {
+                                    if (!object.ReferenceEquals(null, getFacebookFriendsFailed))
+                                    {
+                                        getFacebookFriendsFailed();
+                                    }
+                                });
                         },
                         () =>
                         {
