@@ -140,8 +140,8 @@ public class JobsDesignerTests
 		Assert.True(h.TapLabel("Send levels"));
 		Assert.StartsWith("mailto:", Application.LastOpenedURL);
 		Assert.Contains("%5C%22x%5C%22:30", Application.LastOpenedURL);
-		// The mail body is the designer levels' text with its quotes sent as line breaks.
+		// The mail body is the designer levels' text as it is saved.
 		string body = Application.LastOpenedURL.Substring(Application.LastOpenedURL.IndexOf("&body=") + 6);
-		Assert.Equal(ColorGraphGenerator.GetDesignerPack().SaveDesignerLevels(), System.Uri.UnescapeDataString(body).Replace("\r\n", "\""));
+		Assert.Equal(ColorGraphGenerator.GetDesignerPack().SaveDesignerLevels(), System.Uri.UnescapeDataString(body));
 	}
 }

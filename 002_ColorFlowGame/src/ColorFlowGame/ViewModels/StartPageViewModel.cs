@@ -73,7 +73,7 @@ namespace ColorFlowGame.ViewModels
                 // Escaped quotes are replaced before bare quotes, otherwise the second Replace
                 // would also hit the quote inside each escaped pair.
                 designerLevels = designerLevels.Replace("\\\"", "%5C%22")
-                    .Replace("\"", "%0D%0A")
+                    .Replace("\"", "%22")
                     .Replace("{", "%7B")
                     .Replace("}","%7D");
             
