@@ -172,7 +172,7 @@ namespace ColorFlowGame.Views
             mNodeCurrentState.RemoveFromContainer();
             mNodeGoalState.RemoveFromContainer();
             mCurrentColorSimbols.RemoveFromContainer();
-            mGoalColorSimbols.HandleRemovedFromContainer();
+            mGoalColorSimbols.RemoveFromContainer();
         }
 
         #region Animation
