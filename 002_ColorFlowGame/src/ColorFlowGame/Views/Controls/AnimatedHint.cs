@@ -43,6 +43,7 @@ namespace ColorFlowGame.Views.Controls
 				// Without a view model mGraph stays null, and the RestoreGraph handler would then
 				// fail.
 				this.mGraph = graphView.GraphViewModel.FlowGraph;
+				this.mGameStatus = graphView.GraphViewModel.GameStatus;
 			}
 		}
 
