@@ -176,7 +176,9 @@ namespace ColorFlowGame.Views.Controls
                 return;
             }
 
-            // Sounds are muted while moves are replayed on the graph, then turned back on.
+            // Sounds are muted while moves are replayed on the graph, then restored to their
+            // previous setting.
+            bool sfxWasEnabled = SoundManager.SfxEnabled;
             SoundManager.SfxEnabled = false;
 
             // alter the graph according to the move sequence
@@ -203,7 +205,7 @@ namespace ColorFlowGame.Views.Controls
                 }
             }
 
-            SoundManager.SfxEnabled = true;
+            SoundManager.SfxEnabled = sfxWasEnabled;
         }
 
         private void unlockTipAction(HScrollContainer scrollContainer, int index, float px, bool delayEvent)
