@@ -122,12 +122,12 @@ namespace ColorFlowGame.Views.Controls
         public override void HandleMultiTouch(FTouch[] touches)
         {
             base.HandleMultiTouch(touches);
-            // Only the first touch is tested. A touch outside the window raises
+            // Only the first touch is tested. A touch that begins outside the window raises
             // OnClickedOutsidePopup.
             if (touches.Length > 0)
             {
                 FTouch firstTouch = touches[0];
-                if (!PopupIntersects(firstTouch.position))
+                if (firstTouch.phase == FTouchPhase.Began && !PopupIntersects(firstTouch.position))
                 {
                     Debug.Log("NU intersecteaza!! " + string.Format("{0}, {1}, {2}", firstTouch.position, GlobalToLocal(firstTouch.position), mWindowRect));
                     onClickedOutsidePopup();
