@@ -137,7 +137,7 @@ namespace ColorFlowGame.Views.Controls
 		{
 			foreach(FSprite friendSprite in friendSprites)
 			{
-				RemoveChild(friendSprite);
+				ContentContainer.RemoveChild(friendSprite);
 			}
 			
 			friendSprites.Clear();
