@@ -65,8 +65,8 @@ namespace ColorFlowGame.Views.Controls {
                 }
             }
             if (!nn.HasValue) {
-                // If every candidate was filtered out, candidates is empty and this index throws.
-                nn = candidates[0];
+                // If every candidate was filtered out, falls back to the spot left of the target.
+                nn = new Vector2(Target.Position.x - arrowSize, Target.Position.y);
             }
             // The arrow covers three-fifths of the way to the node. Example: from 40 units away it
             // stops 16 units short.
