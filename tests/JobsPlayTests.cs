@@ -104,6 +104,24 @@ public class JobsPlayTests
 	}
 
 	[Fact]
+	public void SecondPackLevelOnePlaysItsDemoMovesAndRestoresTheBoard()
+	{
+		SuggestionsManager.sShowSuggestionCount[SuggestionType.Spartaaa] = 1; // as on a fresh launch
+		var pack = ColorGraphGenerator.GetAvailablePacks()[1];
+		FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(pack, 1, GameMode.FreePlay));
+		var g = game().GraphViewModel.FlowGraph;
+		var mixed = g.GetNode("5").Color;
+		var start = mixed.CurrentColor;
+		int changes = 0;
+		mixed.PropertyChanged += (s, e) => changes++;
+		mHost.Wait(5);
+		Assert.True(shown<SpartaSuggestion>(Futile.stage));
+		Assert.NotEqual(0, changes);
+		Assert.Equal(start, mixed.CurrentColor);
+		Assert.Equal(0, g.Moves);
+	}
+
+	[Fact]
 	public void TimeTrialAdvancesOnASolvedLevelAndEndsWithTheBestScoreListed()
 	{
 		ColorGraphGenerator.TimeTrialPack = new LevelPack(0, "Time Trial", "", "", 0, false, DesignerDefinitions.GetLevelLoader("TimeTrialPackDefinitions"), "");

@@ -40,6 +40,7 @@ namespace ColorFlowGame.Views.Controls {
             this.AddChild(arrow);
             text.Start();
             arrow.Start();
+            animation.Start();
             mCloseAnimation = Go.to(this, 0.1f, new GoTweenConfig().setDelay(4f).onStart(t => {
                 mGraphView.EnableSingleTouch();
                 mGraphView.GraphViewModel.Deactivated = false;
