@@ -86,6 +86,8 @@ public class JobsDesignerTests
 		h.Tap(0, 100);
 		h.Tap(0, 100);
 		Assert.Equal(4, board().Nodes.Count);
+		Assert.True(h.TapLabel("TG"));
+		Assert.DoesNotContain(FSceneManager.Instance.TopScene().children, n => n is FDrawingSprite && n.isVisible);
 		h.Tap(-106, 211);
 		h.Wait(1);
 		Assert.True(h.TapLabel("Packs"));

@@ -62,6 +62,11 @@ namespace ColorFlowGame.ViewModels
 				color.GoalColor = nextColor(color.GoalColor);
 			}, p => GraphEditViewModel.SelectedNode != null);
 			Play = new RelayCommand<object>(p => play());
+			GridVisible = true;
+			ToggleGrid = new RelayCommand<object>(p => {
+				GridVisible = !GridVisible;
+				NotifyPropertyChanged("GridVisible");
+			});
 		}
 
 		/// <summary>
@@ -124,9 +129,14 @@ namespace ColorFlowGame.ViewModels
 		public ICommand Play { get; private set; }
 
 		/// <summary>
-		/// Not offered by the page (its buttons are never shown), so left unset.
+		/// Shows or hides the page's canvas grid.
 		/// </summary>
 		public ICommand ToggleGrid { get; private set; }
+
+		/// <summary>
+		/// Whether the canvas grid is drawn; ToggleGrid flips it and raises "GridVisible".
+		/// </summary>
+		public bool GridVisible { get; private set; }
 
 		/// <summary>
 		/// Not offered by the page (its buttons are never shown), so left unset.

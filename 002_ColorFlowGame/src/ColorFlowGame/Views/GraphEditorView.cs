@@ -57,13 +57,14 @@ namespace ColorFlowGame.Views
             sendLevelButton.SignalRelease += (b)=>GraphEditorViewModel.SendLevel.RelayExecute();
             mButtonsContainer.AddChild(sendLevelButton);
 
-            mSaveButton = new LabelButton("TG");
-            mSaveButton.x = mBackButton.x;
-            mSaveButton.y = Futile.screen.halfHeight - 85f;
-            mSaveButton.scaleY = 30f / mSaveButton.sprite.textureRect.height;
-            mSaveButton.scaleX = 50f / mSaveButton.sprite.textureRect.width;
-            mSaveButton.label.scale = 2;
-            mSaveButton.SignalRelease += (b)=>GraphEditorViewModel.ToggleGrid.RelayExecute();
+            mToggleGrid = new LabelButton("TG");
+            mToggleGrid.x = mBackButton.x;
+            mToggleGrid.y = Futile.screen.halfHeight - 85f;
+            mToggleGrid.scaleY = 30f / mToggleGrid.sprite.textureRect.height;
+            mToggleGrid.scaleX = 50f / mToggleGrid.sprite.textureRect.width;
+            mToggleGrid.label.scale = 2;
+            mToggleGrid.SignalRelease += (b)=>GraphEditorViewModel.ToggleGrid.RelayExecute();
+            mButtonsContainer.AddChild(mToggleGrid);
             mSaveButton = new LabelButton("S");
             mSaveButton.scaleY = 30f / mSaveButton.sprite.textureRect.height;
             mSaveButton.scaleX = 50f / mSaveButton.sprite.textureRect.width;
@@ -222,6 +223,8 @@ namespace ColorFlowGame.Views
             // new one so it does not keep drawing the old graph.
             if (e.PropertyName == "GraphEditViewModel")
                 mGraphView.ViewModel = GraphEditorViewModel.GraphEditViewModel;
+            if (e.PropertyName == "GridVisible")
+                mGrid.isVisible = GraphEditorViewModel.GridVisible;
         }
 
         /// <summary>
@@ -320,6 +323,7 @@ namespace ColorFlowGame.Views
             }
 
             AddChild(grid);
+            mGrid = grid;
         }
 
         /// <summary>
@@ -351,6 +355,7 @@ namespace ColorFlowGame.Views
         private LabelButton mSnapToGridButton, mSaveButton, mDeleteButton, mToggleGrid;
         private FButton mMoveModeButton, mPlayButton, mRefreshButton;
         private FContainer mButtonsContainer;
+        private FDrawingSprite mGrid;
         private ColorGraphView mGraphView;
     }
 }
