@@ -237,7 +237,8 @@ namespace ColorFlowGame.Views
 			mGearRotation.pause();
 			
 			// Children are added in this order so that the disc is drawn over the glow, and the
-			// glow over the gear. The splash is never added to this container.
+			// glow over the gear. The splash is added first, so it is drawn under the rest.
+			AddChild(mSplash);
 			AddChild(mGear);
 			AddChild(mOuterGlow);
 			AddChild(mDisc);		
