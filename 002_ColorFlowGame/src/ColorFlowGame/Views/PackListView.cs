@@ -73,8 +73,8 @@ namespace ColorFlowGame.Views
 			
 			if(e.PropertyName == "Packs")
 			{
-				// Rebuilds the list whenever Packs changes; each rebuild creates and adds a new
-				// scroll container and store button.
+				// Rebuilds the list whenever Packs changes; each rebuild replaces the scroll
+				// container and store button.
 				displayPacks();
 			}
 
@@ -207,6 +207,11 @@ namespace ColorFlowGame.Views
 			float cPageHeight = 24;
 			mDx = 220;
 			
+			if(mScrollContainer != null)
+			{
+				mScrollContainer.SignalMagnetReach -= mScrollContainer_SignalMagnetReach;
+				mScrollContainer.RemoveFromContainer();
+			}
 			mScrollContainer = new HScrollContainer(Futile.screen.width, 
 			                                        Futile.screen.height-160);
 			AddChild(mScrollContainer);
@@ -271,6 +276,10 @@ namespace ColorFlowGame.Views
 			mScrollContainer.SignalMagnetReach += mScrollContainer_SignalMagnetReach;
 			
 			
+			if(GetMoreLevels != null)
+			{
+				GetMoreLevels.RemoveFromContainer();
+			}
 			GetMoreLevels = new LabelButton(FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.PackList.StoreButton"), "btn", "btn-pressed");
 			GetMoreLevels.sprite.color = Theme.Instance.StoreButtonColor;
 			GetMoreLevels.y = -Futile.screen.halfHeight + 50;
