@@ -287,16 +287,16 @@ public class LeanJSON : Dictionary<string, string>
 	}
 
 	/// <summary>
-	/// Missing keys throw KeyNotFoundException. Parse uses the current culture.
+	/// Missing keys throw KeyNotFoundException. Parse uses the invariant culture.
 	/// </summary>
 	public double Double(string key)
 	{
-		return double.Parse(this[key]);
+		return double.Parse(this[key], System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public float Float(string key)
 	{
-		return float.Parse(this[key]);
+		return float.Parse(this[key], System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public int Int(string key)
