@@ -42,6 +42,7 @@ public class MusicManager
 		if (mCurrentMusicClip != null)
 		{ 
 			mMusicSource.Stop();
+			mMusicSource.clip = mCurrentMusicClip;
 			mMusicSource.volume = 1.0f;
 			mMusicSource.loop = true;
 			mMusicSource.Play();
