@@ -82,8 +82,8 @@ public class VScrollContainer : FScrollContainer
         // speed is cleared and the base choice stays.
         if (_previousClosestMagnetIdx >= 0 && _previousClosestMagnetIdx < _magnets.Count) {
 
-            // A y speed above the limit moves to the next magnet.
-            if (scrollingSpeed.y > speedLimit && _previousClosestMagnetIdx < _magnets.Count - 1) {
+            // An x speed above the limit moves to the next magnet.
+            if (scrollingSpeed.x > speedLimit && _previousClosestMagnetIdx < _magnets.Count - 1) {
                 _closestMagnetIdx = _previousClosestMagnetIdx + 1;
                 _previousClosestMagnetIdx = _closestMagnetIdx;
                 _closestMagnet = magnets[_closestMagnetIdx];
