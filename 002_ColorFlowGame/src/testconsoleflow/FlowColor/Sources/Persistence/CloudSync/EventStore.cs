@@ -93,15 +93,28 @@ namespace testconsoleflow.FlowColor.Sources.Persistence.CloudSync
                     List<object> results = Json.Deserialize(jsonString) as List<object>;
 
 
-                    // Entries that are not JSON objects are skipped; if the stored text is missing
-                    // or not a JSON list, the store starts empty.
-                    mEvents = null == results ? new List<WCEvent>() : results.OfType<Dictionary<string, object>>().Select(e => WCEvent.Deserialize(e)).ToList();
+                    // Entries that are not JSON objects or cannot be read are skipped; if the stored
+                    // text is missing or not a JSON list, the store starts empty.
+                    mEvents = null == results ? new List<WCEvent>() : results.OfType<Dictionary<string, object>>().Select(e => tryDeserialize(e)).Where(e => e != null).ToList();
                     Debug.Log("EventStore -> List count in load: " + mEvents.Count);
                 }
                 catch (Exception ex)
                 {
                     Debug.Log("EventStore -> Exception: "+ex.Message);
                 }
+            }
+        }
+
+        private static WCEvent tryDeserialize(Dictionary<string, object> entry)
+        {
+            try
+            {
+                return WCEvent.Deserialize(entry);
+            }
+            catch (Exception ex)
+            {
+                Debug.Log("EventStore -> Skipping entry: " + ex.Message);
+                return null;
             }
         }
 
