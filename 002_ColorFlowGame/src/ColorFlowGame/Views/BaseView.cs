@@ -44,11 +44,11 @@ namespace ColorFlowGame.Views
                 return this.mViewModel;
             }
 
-            // The old handler is removed before the equality check, so assigning the same model
-            // again leaves it unsubscribed.
+            // The old handler is removed only when a different model is assigned, so assigning
+            // the same model again keeps it subscribed.
             set
             {
-                if (this.mViewModel != null)
+                if (this.mViewModel != null && this.mViewModel != value)
                 {
                     this.mViewModel.PropertyChanged -= this.ViewModelPropertyChanged;
                 }
@@ -60,8 +60,10 @@ namespace ColorFlowGame.Views
                     this.UnBind();
 
                     this.mViewModel = value;
-                    // Assigning null throws here, after the old model was already replaced.
-                    this.mViewModel.PropertyChanged += this.ViewModelPropertyChanged;
+                    if (this.mViewModel != null)
+                    {
+                        this.mViewModel.PropertyChanged += this.ViewModelPropertyChanged;
+                    }
 
                     this.Bind();
                 }
