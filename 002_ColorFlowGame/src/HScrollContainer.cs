@@ -132,11 +132,11 @@ public class HScrollContainer : FScrollContainer
         return false;
     }
 
-    private float bunica = 0;
+    private float _dragDistance = 0;
 
     public override bool HandleSingleTouchBegan(FTouch touch)
     {
-        bunica = 0;
+        _dragDistance = 0;
         var result = base.HandleSingleTouchBegan(touch);
         if (_isTouchDown) {
             _scrollStartTime = Time.time;
@@ -149,7 +149,7 @@ public class HScrollContainer : FScrollContainer
         // The delta is doubled in place, so the base Move and any later reader see the doubled
         // value.
         touch.deltaPosition = 2 * touch.deltaPosition;
-        bunica += touch.deltaPosition.x;
+        _dragDistance += touch.deltaPosition.x;
 
         if (_isTouchDown) {
             if (!this._touchManager.isScrolling) {
@@ -161,12 +161,12 @@ public class HScrollContainer : FScrollContainer
                 }
             }
 
-            Debug.Log(bunica);
+            Debug.Log(_dragDistance);
 
             // Past half a screen of drag, speed scales by the cube of the ratio. For example, a
             // drag of a full screen width gives 0.5³ = 0.125 of the delta.
-            if (Math.Abs(bunica) > Futile.screen.halfWidth) {
-                var i = Futile.screen.halfWidth / Math.Abs(bunica);
+            if (Math.Abs(_dragDistance) > Futile.screen.halfWidth) {
+                var i = Futile.screen.halfWidth / Math.Abs(_dragDistance);
                 Debug.Log("Daa " + i);
 
                 _scrollingSpeed = touch.deltaPosition * i * i * i;

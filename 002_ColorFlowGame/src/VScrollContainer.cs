@@ -133,11 +133,11 @@ public class VScrollContainer : FScrollContainer
         return false;
     }
 
-    private float bunica = 0;
+    private float _dragDistance = 0;
 
     public override bool HandleSingleTouchBegan(FTouch touch)
     {
-        bunica = 0;
+        _dragDistance = 0;
         var result = base.HandleSingleTouchBegan(touch);
         if (_isTouchDown) {
             _scrollStartTime = Time.time;
@@ -149,7 +149,7 @@ public class VScrollContainer : FScrollContainer
     {
         // The delta is doubled in place before any other use.
         touch.deltaPosition = 2 * touch.deltaPosition;
-        bunica += touch.deltaPosition.y;
+        _dragDistance += touch.deltaPosition.y;
 
         if (_isTouchDown) {
             if (!this._touchManager.isScrolling) {
@@ -161,13 +161,13 @@ public class VScrollContainer : FScrollContainer
                 }
             }
 
-            Debug.Log(bunica);
+            Debug.Log(_dragDistance);
 
-            if (Math.Abs(bunica) > 0) {
+            if (Math.Abs(_dragDistance) > 0) {
                 // Speed scales by the square of the unused screen-height fraction. A drag of half
                 // the height gives 0.5² = 0.25 of the delta. A full height or more gives 0, so
                 // movement stops.
-                var screenRatio = (Futile.screen.height - Math.Min(Futile.screen.height, Math.Abs(bunica))) / Futile.screen.height;
+                var screenRatio = (Futile.screen.height - Math.Min(Futile.screen.height, Math.Abs(_dragDistance))) / Futile.screen.height;
                 Debug.Log("Daa " + screenRatio);
 
                 _scrollingSpeed = touch.deltaPosition * screenRatio * screenRatio;
