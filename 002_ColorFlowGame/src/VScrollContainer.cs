@@ -19,11 +19,11 @@ public class VScrollContainer : FScrollContainer
     {
         SnapToNextMagnet = true;
         _magnetsStrength = 100;
-        SignalMagnetReach += HScrollContainer_SignalMagnetReach;
-        SignalWillReachMagnet += HScrollContainer_SignalWillReachMagnet;
+        SignalMagnetReach += VScrollContainer_SignalMagnetReach;
+        SignalWillReachMagnet += VScrollContainer_SignalWillReachMagnet;
     }
 
-    void HScrollContainer_SignalMagnetReach(FScrollContainer scrollContainer, int magnetIdx)
+    void VScrollContainer_SignalMagnetReach(FScrollContainer scrollContainer, int magnetIdx)
     {
         _previousClosestMagnetIdx = magnetIdx;
         Debug.Log("_previousClosestMagnetIdx = " + _previousClosestMagnetIdx);
@@ -31,9 +31,9 @@ public class VScrollContainer : FScrollContainer
 
     int prevMagnetIdx = -1;
 
-    void HScrollContainer_SignalWillReachMagnet(FScrollContainer scrollContainer, int magnetIdx)
+    void VScrollContainer_SignalWillReachMagnet(FScrollContainer scrollContainer, int magnetIdx)
     {
-        Debug.Log("HScrollContainer_SignalWillReachMagnet " + _previousClosestMagnetIdx + " -> " + magnetIdx);
+        Debug.Log("VScrollContainer_SignalWillReachMagnet " + _previousClosestMagnetIdx + " -> " + magnetIdx);
         // Unlike the horizontal container, this only records the index and plays no sound.
         prevMagnetIdx = magnetIdx;
     }
