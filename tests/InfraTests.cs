@@ -22,7 +22,7 @@ public class InfraTests
 	[Fact]
 	public void EveryTextKeyHasAText()
 	{
-		var keys = Directory.GetFiles(Path.Combine(repoRoot(), "002_ColorFlowGame", "src"), "*.cs", SearchOption.AllDirectories)
+		var keys = Directory.GetFiles(Path.Combine(repoRoot(), "ColorFlowGame", "src"), "*.cs", SearchOption.AllDirectories)
 			.SelectMany(f => Regex.Matches(File.ReadAllText(f), "GetTextForKey\\s*\\(\\s*\"([^\"]+)\"").Select(m => m.Groups[1].Value))
 			.Distinct().ToList();
 

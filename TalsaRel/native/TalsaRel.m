@@ -1,5 +1,5 @@
 /*
- * Native half of TalsaRel (001_part/src/TalsaRel.cs): the "__Internal" entries the C# class imports,
+ * Native half of TalsaRel (TalsaRel/src/TalsaRel.cs): the "__Internal" entries the C# class imports,
  * written against the GCC Objective-C runtime and GNUstep Base.
  */
 #import <Foundation/Foundation.h>
