@@ -64,7 +64,7 @@ public class VScrollContainer : FScrollContainer
         var isShortTap = Time.time - _scrollStartTime < 0.2f;
         var speedLimit = isShortTap == true ? 0f : 1f;
         
-        Vector2 scrollingSpeed = isShortTap == true ? getHSpeed(_totalScroll) : _scrollingSpeed;
+        Vector2 scrollingSpeed = isShortTap == true ? getVSpeed(_totalScroll) : _scrollingSpeed;
 
         if (Math.Abs(scrollingSpeed.x) < 0.0001 && Math.Abs(scrollingSpeed.y) < 0.0001) {
             scrollingSpeed = _scrollingSpeed;
@@ -76,7 +76,7 @@ public class VScrollContainer : FScrollContainer
         isShortTap, 
         speedLimit, 
         scrollingSpeed, 
-        getHSpeed(_totalScroll)));
+        getVSpeed(_totalScroll)));
 
         // Step at most one page from the last reached page, never past either end. Otherwise the
         // speed is cleared and the base choice stays.
@@ -179,7 +179,7 @@ public class VScrollContainer : FScrollContainer
                 Move();
 
                 var a_sign = a.y != 0 ? Mathf.Sign(a.y) : 0;
-                var a2 = getHSpeed(touch.deltaPosition);
+                var a2 = getVSpeed(touch.deltaPosition);
                 var a2_sign = a2.y != 0 ? Mathf.Sign(a2.y) : 0;
 
                 Debug.Log(string.Format("{0} => {1},{2} => {3}", a, a_sign, a2_sign, a2));
@@ -219,7 +219,7 @@ public class VScrollContainer : FScrollContainer
         }
 
     }
-    Vector2 getHSpeed(Vector2 delta)
+    Vector2 getVSpeed(Vector2 delta)
     {
         return new Vector2(delta.magnitude * Mathf.Sign(delta.y), 0);
     }

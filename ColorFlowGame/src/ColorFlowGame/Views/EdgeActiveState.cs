@@ -77,7 +77,7 @@ namespace ColorFlowGame.Views
             mU = start;
             mV = end;
 
-            repositionEmptyEdge();
+            repositionEdge();
         }
 
         public void SetColor(ColorCode? color) {
@@ -121,7 +121,7 @@ namespace ColorFlowGame.Views
         #endregion
 
         #region private methods
-        private void repositionEmptyEdge()
+        private void repositionEdge()
         {
             float edgeSize2 = mEdgeSize / 2;
             Vector2 vectorUV = mV - mU;

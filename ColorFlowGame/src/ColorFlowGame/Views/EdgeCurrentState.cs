@@ -50,7 +50,7 @@ namespace ColorFlowGame.Views
                 mV = aux;
             }
 
-            repositionEmptyEdge();
+            repositionEdge();
         }
 
         public void SetColor(ColorCode? color) {
@@ -68,7 +68,7 @@ namespace ColorFlowGame.Views
         #endregion
 
         #region private  methods
-        private void repositionEmptyEdge()
+        private void repositionEdge()
         {
             float edgeSize2 = mEdgeSize / 2;
             Vector2 vectorUV = mV - mU;

@@ -198,10 +198,10 @@ namespace ColorFlowGame.Views
 
             // The handler is attached after the initial MoveContentTo, and that move uses a
             // duration of 0.
-            mScrollContainer.SignalWillReachMagnet += mScrollContainer_SignalMagnetReach;
+            mScrollContainer.SignalWillReachMagnet += mScrollContainer_SignalWillReachMagnet;
         }
 
-        private void mScrollContainer_SignalMagnetReach(FScrollContainer scrollContainer, int magnetIdx)
+        private void mScrollContainer_SignalWillReachMagnet(FScrollContainer scrollContainer, int magnetIdx)
         {
             // Magnet indices run opposite to the order of mHelpCards, so they are mirrored. With 8
             // cards, magnet 0 maps to card 7 and magnet 7 maps to card 0.

@@ -37,14 +37,14 @@ namespace ColorFlowGame.Views
 			}
 		}
 
-		private void removeCard (FContainer howToPlayCard)
+		private void removeCard (FContainer card)
 		{
 			// The tween changes no properties, so it only waits 0.1 seconds before detaching the
 			// card.
-			Go.to(howToPlayCard, 0.1f, new GoTweenConfig()
+			Go.to(card, 0.1f, new GoTweenConfig()
 			      .setEaseType(GoEaseType.Linear)
 			      .onComplete(delegate (AbstractGoTween t) {
-				howToPlayCard.RemoveFromContainer();
+				card.RemoveFromContainer();
 			}));
 		}
 

@@ -142,10 +142,10 @@ namespace ColorFlowGame.Views.Controls
             // The content offset for card i is contentWidth/2 - dx/2 - i*dx, which is the negative
             // of that card's x.
             scrollContainer.MoveContentTo(new Vector2(contentWidth / 2 - dx / 2 - activeIndex * dx, 0), 0.0f);
-            scrollContainer.SignalWillReachMagnet += new FScrollContainer.MagnetReachDelegate(mScrollContainer_SignalMagnetReach);
+            scrollContainer.SignalWillReachMagnet += new FScrollContainer.MagnetReachDelegate(mScrollContainer_SignalWillReachMagnet);
         }
 
-        private void mScrollContainer_SignalMagnetReach(FScrollContainer scrollContainer, int magnetIdx)
+        private void mScrollContainer_SignalWillReachMagnet(FScrollContainer scrollContainer, int magnetIdx)
         {
             if (State != FSceneState.Active)
             {
