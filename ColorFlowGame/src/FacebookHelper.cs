@@ -260,10 +260,10 @@ public class FacebookHelper
                     }
 
                     object first;
-                    string fullName = string.Empty;
+                    string firstName = string.Empty;
                     if (dict.TryGetValue("first_name", out first))
                     {
-                        fullName = (string)first;
+                        firstName = (string)first;
                     }
                     object last;
                     string lastName = string.Empty;
@@ -274,7 +274,7 @@ public class FacebookHelper
                     // The name is first and last joined by a space, so if either is missing it has
                     // a leading or trailing space, e.g. "Ana " when only the first name is
                     // present.
-                    ColorFlowGame.Model.PlayerMeta.Instance.Name = fullName + " " + lastName;
+                    ColorFlowGame.Model.PlayerMeta.Instance.Name = firstName + " " + lastName;
 
                     object genderO;
                     if (dict.TryGetValue("gender", out genderO))

@@ -76,9 +76,9 @@ public class TalsaRel
         {
             // Bytes are pinned so PtrToStructure reads a stable address; Bytes must hold at least
             // the size of T. The handle is freed before returning.
-            GCHandle rpdkey = GCHandle.Alloc(Bytes, GCHandleType.Pinned);
-            T result = (T) Marshal.PtrToStructure(rpdkey.AddrOfPinnedObject(), typeof(T));
-            rpdkey.Free();
+            GCHandle pinnedBytes = GCHandle.Alloc(Bytes, GCHandleType.Pinned);
+            T result = (T) Marshal.PtrToStructure(pinnedBytes.AddrOfPinnedObject(), typeof(T));
+            pinnedBytes.Free();
             return result;
         }
 

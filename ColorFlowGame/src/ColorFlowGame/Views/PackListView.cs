@@ -202,7 +202,7 @@ namespace ColorFlowGame.Views
 
 		void displayPacks ()
 		{
-			int cPackHeight = 180;
+			int cPackWidth = 180;
 			
 			float cPageHeight = 24;
 			mDx = 220;
@@ -229,7 +229,7 @@ namespace ColorFlowGame.Views
 			{
 				
 
-				PackButton packButton = new PackButton(pack, pack.CompletedLevels, cPackHeight);
+				PackButton packButton = new PackButton(pack, pack.CompletedLevels, cPackWidth);
 				packButton.x = xpos;
 				
 				LevelPack p = pack;

@@ -14,22 +14,20 @@ namespace ColorFlowGame.Views.Controls {
             var text = new SuggestionText(FlowGameMain.Instance.LanguageManagerWrapper.GetTextForKey("SL.Suggestion.ColorMarked"));
             text.y = SuggestionText.TopPossition - 5.0f;
             var arrow = new SuggestionArrow(new Vector2(0.0f, 5.0f), 180.0f, SuggestionArrowType.Straight);
-            // The variable names are swapped against their x sides: "arrowLeft" sits at +105 with
-            // the Right type.
-            var arrowLeft = new SuggestionArrow(new Vector2(105.0f, -70.0f), 0.0f, SuggestionArrowType.Right);
-            var arrowRight = new SuggestionArrow(new Vector2(-105.0f, -70.0f), 0.0f, SuggestionArrowType.Left);
+            var arrowRight = new SuggestionArrow(new Vector2(105.0f, -70.0f), 0.0f, SuggestionArrowType.Right);
+            var arrowLeft = new SuggestionArrow(new Vector2(-105.0f, -70.0f), 0.0f, SuggestionArrowType.Left);
             this.AddChild(text);
             this.AddChild(arrow);
-            this.AddChild(arrowLeft);
             this.AddChild(arrowRight);
+            this.AddChild(arrowLeft);
             text.Start();
             arrow.Start();
-            arrowLeft.Start();
             arrowRight.Start();
+            arrowLeft.Start();
             mElements.Add(text);
             mElements.Add(arrow);
-            mElements.Add(arrowLeft);
             mElements.Add(arrowRight);
+            mElements.Add(arrowLeft);
         
         }
     }

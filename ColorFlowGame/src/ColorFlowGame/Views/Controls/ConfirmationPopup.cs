@@ -42,13 +42,13 @@ namespace ColorFlowGame.Views.Controls
         /// Frame drawn at the popup edges, centred on the origin, using the base border thickness.
         /// </summary>
         private void addBorder(float width, float height) {
-            FDrawingSprite pointer = new FDrawingSprite("my-white");
-            pointer.Clear();
-            pointer.SetLineColor(Theme.Instance.LevelTextColor);
-            pointer.SetLineJointStyle(FTDrawingJointStyle.MITER);
-            pointer.SetLineThickness(mBorderSize);
-            pointer.DrawRect(new Vector2(-width/2, height/2), new Vector2(width, height));
-            AddChild(pointer);
+            FDrawingSprite border = new FDrawingSprite("my-white");
+            border.Clear();
+            border.SetLineColor(Theme.Instance.LevelTextColor);
+            border.SetLineJointStyle(FTDrawingJointStyle.MITER);
+            border.SetLineThickness(mBorderSize);
+            border.DrawRect(new Vector2(-width/2, height/2), new Vector2(width, height));
+            AddChild(border);
         }
     }
 }

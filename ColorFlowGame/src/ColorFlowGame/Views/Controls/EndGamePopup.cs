@@ -58,13 +58,13 @@ namespace ColorFlowGame.Views.Controls
         }
 
         private void addBorder(float width, float height) {
-            FDrawingSprite pointer = new FDrawingSprite("my-white");
-            pointer.Clear();
-            pointer.SetLineColor(Theme.Instance.LevelTextColor);
-            pointer.SetLineJointStyle(FTDrawingJointStyle.MITER);
-            pointer.SetLineThickness(mBorderSize + 1.0f);
-            pointer.DrawRect(new Vector2(-width/2, height/2), new Vector2(width, height));
-            AddChild(pointer);
+            FDrawingSprite border = new FDrawingSprite("my-white");
+            border.Clear();
+            border.SetLineColor(Theme.Instance.LevelTextColor);
+            border.SetLineJointStyle(FTDrawingJointStyle.MITER);
+            border.SetLineThickness(mBorderSize + 1.0f);
+            border.DrawRect(new Vector2(-width/2, height/2), new Vector2(width, height));
+            AddChild(border);
         }
     }
 }

@@ -46,16 +46,16 @@ namespace ColorFlowGame.Views.Controls
 
 		protected float TryGetSuggestionTextPosition ()
 		{
-			float minY = float.MinValue;
-			float maxY = float.MaxValue;
+			float highestY = float.MinValue;
+			float lowestY = float.MaxValue;
 			foreach (FlowNode node in mGraphView.GraphViewModel.FlowGraph.Nodes) {
 				Vector2 position = node.Position;
-				minY = System.Math.Max (position.y, minY);
-				maxY = System.Math.Min (node.Position.y, maxY);				
+				highestY = System.Math.Max (position.y, highestY);
+				lowestY = System.Math.Min (node.Position.y, lowestY);				
 			}
-			// maxY ends as the lowest node's y. If a node lies within 90 of the bottom, the
-			// caption goes near the top; otherwise it goes near the bottom.
-			if (maxY < -Futile.screen.halfHeight + 90) {		
+			// If the lowest node lies within 90 of the bottom, the caption goes near the top;
+			// otherwise it goes near the bottom.
+			if (lowestY < -Futile.screen.halfHeight + 90) {		
 				return Futile.screen.halfHeight - 80;
 			} else {
 				return -Futile.screen.halfHeight + 85;
