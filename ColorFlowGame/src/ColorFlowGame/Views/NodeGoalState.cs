@@ -263,7 +263,7 @@ namespace ColorFlowGame.Views
 		{
 			List<FSprite> mSplashes;
 			
-			public Splash(List<float> mSplashRays, float nodeScale)
+			public Splash(List<float> splashRays, float nodeScale)
 			{
 				mSplashes = new List<FSprite>();
 				

@@ -32,13 +32,13 @@ namespace ColorFlowGame.Views.Controls
             // outside-touch hit test.
             mWindowRect = new Rect(-width / 2f, -height / 2f, width, height);
 
-            FDrawingSprite fullBorder = new FDrawingSprite("my-white");
-            fullBorder.Clear();//curata tot ce e desenat pe acel obiect
-            fullBorder.alpha = 0.6f;
-            fullBorder.SetLineColor(Theme.Instance.BackgroundColor);
+            FDrawingSprite dimOverlay = new FDrawingSprite("my-white");
+            dimOverlay.Clear();//curata tot ce e desenat pe acel obiect
+            dimOverlay.alpha = 0.6f;
+            dimOverlay.SetLineColor(Theme.Instance.BackgroundColor);
             // A full-screen overlay at 60% opacity that dims everything behind the popup.
-            fullBorder.DrawFillRect(new Vector2(-Futile.screen.width / 2f, Futile.screen.height / 2f), new Vector2(Futile.screen.width, Futile.screen.height));
-            AddChild(fullBorder);
+            dimOverlay.DrawFillRect(new Vector2(-Futile.screen.width / 2f, Futile.screen.height / 2f), new Vector2(Futile.screen.width, Futile.screen.height));
+            AddChild(dimOverlay);
 
             FDrawingSprite greenBackground = new FDrawingSprite("my-white");
             greenBackground.Clear();//curata tot ce e desenat pe acel obiect
@@ -49,15 +49,15 @@ namespace ColorFlowGame.Views.Controls
             greenBackground.DrawFillRect(new Vector2(-(width - mBorderSize) / 2f, (height - mBorderSize) / 2f), new Vector2((width - mBorderSize), (height - mBorderSize)));
             AddChild(greenBackground);
 
-            FDrawingSprite InnerBorder = new FDrawingSprite("my-white");
-            InnerBorder.Clear();//curata tot ce e desenat pe acel obiect
-            InnerBorder.alpha = 0.5f;
-            InnerBorder.SetLineColor(Color.gray);
-            InnerBorder.SetLineJointStyle(FTDrawingJointStyle.MITER);
-            InnerBorder.SetLineThickness(mBorderSize);
-            InnerBorder.DrawRect(new Vector2(-width / 2f, height / 2f), new Vector2(width, height));
-            AddChild(InnerBorder);
-            mOuterBorder = InnerBorder;
+            FDrawingSprite outerBorder = new FDrawingSprite("my-white");
+            outerBorder.Clear();//curata tot ce e desenat pe acel obiect
+            outerBorder.alpha = 0.5f;
+            outerBorder.SetLineColor(Color.gray);
+            outerBorder.SetLineJointStyle(FTDrawingJointStyle.MITER);
+            outerBorder.SetLineThickness(mBorderSize);
+            outerBorder.DrawRect(new Vector2(-width / 2f, height / 2f), new Vector2(width, height));
+            AddChild(outerBorder);
+            mOuterBorder = outerBorder;
 
             float innerY = height / 2;
 

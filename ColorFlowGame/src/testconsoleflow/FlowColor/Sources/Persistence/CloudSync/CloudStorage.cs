@@ -162,12 +162,12 @@ namespace testconsoleflow.FlowColor.Sources.Persistence.CloudSync
             }
         }
         
-        private EventStore getCloudEventStore (ParseObject mParseObject)
+        private EventStore getCloudEventStore (ParseObject parseObject)
         {
             EventStore cloudEventStore = new EventStore ();
             try
             {
-                var remoteEvents = mParseObject.Get<IList<IDictionary<string, object>>>("events");
+                var remoteEvents = parseObject.Get<IList<IDictionary<string, object>>>("events");
                 foreach (IDictionary<string, object> eventDictionary in remoteEvents)
                 {
                     Debug.Log("EventStore -> Adding event from CloudStorage");
@@ -190,12 +190,12 @@ namespace testconsoleflow.FlowColor.Sources.Persistence.CloudSync
         }
 
         private static string getSimplifiedJsonProgress(){
-            List<object> mSaveData = ColorGraphGenerator.GetAvailablePacks ().Select (p => {
+            List<object> progress = ColorGraphGenerator.GetAvailablePacks ().Select (p => {
                 FriendProgress friendProgress = new FriendProgress (p.Id, p.CompletedLevels);
                 return friendProgress.GetJSON ();
             }).ToList ();
 
-            var saveJson = Json.Serialize (mSaveData);
+            var saveJson = Json.Serialize (progress);
             Debug.Log ("ParserServer -> Json progress: " + saveJson);
             return saveJson;
         }
