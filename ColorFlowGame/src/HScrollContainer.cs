@@ -166,10 +166,10 @@ public class HScrollContainer : FScrollContainer
             // Past half a screen of drag, speed scales by the cube of the ratio. For example, a
             // drag of a full screen width gives 0.5³ = 0.125 of the delta.
             if (Math.Abs(_dragDistance) > Futile.screen.halfWidth) {
-                var i = Futile.screen.halfWidth / Math.Abs(_dragDistance);
-                Debug.Log("Daa " + i);
+                var screenRatio = Futile.screen.halfWidth / Math.Abs(_dragDistance);
+                Debug.Log("Daa " + screenRatio);
 
-                _scrollingSpeed = touch.deltaPosition * i * i * i;
+                _scrollingSpeed = touch.deltaPosition * screenRatio * screenRatio * screenRatio;
                 Move();
             } else {
                 var a = _scrollingSpeed;

@@ -24,10 +24,10 @@ namespace ColorFlowGame.ViewModels
 
         private void startTimeTrial(GameMode gameMode)
         {
-            // The in-game view is given a single level to play.
-            int totalLevels = 1;
+            // The time trial starts at the pack's first level.
+            int firstLevel = 1;
 
-            FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(ColorFlowGame.Model.Generator.ColorGraphGenerator.GetRandomizedTimeTrialPack(),totalLevels,gameMode));
+            FlowGameMain.Instance.GoToPage(FlowGamePageType.InGameView, new InGameViewModel(ColorFlowGame.Model.Generator.ColorGraphGenerator.GetRandomizedTimeTrialPack(),firstLevel,gameMode));
         }
     }
 }

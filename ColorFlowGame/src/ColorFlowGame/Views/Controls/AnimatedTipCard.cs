@@ -204,7 +204,7 @@ namespace ColorFlowGame.Views.Controls
             // every tag must resolve in mGraph.
             if (hint != null && hint.MoveSequence != null)
             {
-                var coreLists = hint.MoveSequence
+                var moves = hint.MoveSequence
                                     .Select(ms =>
                                     {
                                         return new ActiveFlow(mGraph)
@@ -213,7 +213,7 @@ namespace ColorFlowGame.Views.Controls
                                         };
                                     }).ToList();
 
-                AddAnimation(mGraph, coreLists, 33f, 0.3f);
+                AddAnimation(mGraph, moves, 33f, 0.3f);
 
                 // The animation is added at 0.7 scale so the board fits inside the 200-wide card.
                 Animation.scale = 0.7f;

@@ -125,11 +125,11 @@ namespace ColorFlowGame.Views.Controls
             // it.
             if (hints.Count == 0)
             {
-                var buyHintsCard = new TipCard();
+                var tipCard = new TipCard();
 
-                buyHintsCard.x = px;
+                tipCard.x = px;
 
-                scrollContainer.contentContainer.AddChild(buyHintsCard);
+                scrollContainer.contentContainer.AddChild(tipCard);
                 scrollContainer.magnets.Add(new Vector2(px, 0));
 
                 px += dx;
@@ -225,7 +225,7 @@ namespace ColorFlowGame.Views.Controls
             // the unlock is not made.
             if (!TipsPopupViewModel.CanUnlockTip())
             {
-                var hint = new AnimatedBuyHintsCard((product) =>
+                var buyHintsCard = new AnimatedBuyHintsCard((product) =>
                 {
                     this.TipsPopupViewModel.BuyHints.RelayExecute(product);
                 })
@@ -233,7 +233,7 @@ namespace ColorFlowGame.Views.Controls
                     x = px
                 };
 
-                scrollContainer.contentContainer.AddChild(hint);
+                scrollContainer.contentContainer.AddChild(buyHintsCard);
                 var eventNameBuy = "InGame.UnlockTip.BuyHints";
 
                 var eventDataBuy = new Dictionary<string, string>();

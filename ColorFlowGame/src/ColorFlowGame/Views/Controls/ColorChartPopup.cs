@@ -86,15 +86,15 @@ namespace ColorFlowGame.Views.Controls
 
             // Both containers are added to the bubble before any node view and are handed to every
             // ColorNodeView.
-            FContainer container1 = new FContainer();
-            FContainer container2 = new FContainer();
-            bubble.AddChild(container1);
-            bubble.AddChild(container2);
+            FContainer nodeEmptyLayer = new FContainer();
+            FContainer nodeStateLayer = new FContainer();
+            bubble.AddChild(nodeEmptyLayer);
+            bubble.AddChild(nodeStateLayer);
 
             // Each view is started after its ViewModel is set, then added to the bubble.
             foreach (var node in nodes) {
                 ColorNodeView view = null;
-                view = new ColorNodeView(container1, container2);
+                view = new ColorNodeView(nodeEmptyLayer, nodeStateLayer);
                 view.ViewModel = node;
                 view.Start();
                 bubble.AddChild(view);

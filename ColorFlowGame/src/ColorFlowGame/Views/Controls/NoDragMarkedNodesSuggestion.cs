@@ -43,7 +43,7 @@ namespace ColorFlowGame.Views.Controls {
                 new Vector2(Target.Position.x - arrowSize, Target.Position.y + arrowSize)
             }.Where(c => -Futile.screen.halfWidth < c.x && c.x < Futile.screen.halfWidth &&
                 -Futile.screen.halfHeight + 90.0f < c.y && c.y < Futile.screen.halfHeight - 90.0f).ToList();
-            Vector2? nn = null;
+            Vector2? arrowStart = null;
             var maximum = 0.0f;
             foreach (var candidate in candidates) {
                 if (-Futile.screen.halfWidth < candidate.x && candidate.x < Futile.screen.halfWidth &&
@@ -58,20 +58,20 @@ namespace ColorFlowGame.Views.Controls {
 
                     // Maximises the squared distance to the nearest node, so the arrow lands in
                     // the most open space.
-                    if (!nn.HasValue || maximum < minDistance) {
+                    if (!arrowStart.HasValue || maximum < minDistance) {
                         maximum = minDistance;
-                        nn = candidate;
+                        arrowStart = candidate;
                     }
                 }
             }
-            if (!nn.HasValue) {
+            if (!arrowStart.HasValue) {
                 // If every candidate was filtered out, falls back to the spot left of the target.
-                nn = new Vector2(Target.Position.x - arrowSize, Target.Position.y);
+                arrowStart = new Vector2(Target.Position.x - arrowSize, Target.Position.y);
             }
             // The arrow covers three-fifths of the way to the node. Example: from 40 units away it
             // stops 16 units short.
-            mArrow = new SuggestionArrow(nn.Value, nn.Value +
-                    3 * (Target.Position - nn.Value) / 5.0f, SuggestionArrowType.Straight);
+            mArrow = new SuggestionArrow(arrowStart.Value, arrowStart.Value +
+                    3 * (Target.Position - arrowStart.Value) / 5.0f, SuggestionArrowType.Straight);
             this.AddChild(mArrow);
             mElements.Add(mArrow);
             mArrow.Start();

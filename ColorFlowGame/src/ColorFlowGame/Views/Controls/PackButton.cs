@@ -261,14 +261,14 @@ namespace ColorFlowGame.Views.Controls
 			
 			if (pack.IsLocked) 
 			{
-				FSprite boo = new FSprite("lock");
-				boo.y = 10;
+				FSprite lockSprite = new FSprite("lock");
+				lockSprite.y = 10;
 				
 				// The lock is sized to half of (buttonWidth + 40), measured against its texture
 				// width.
-				boo.scale = (buttonWidth + 40) / (2 * boo.textureRect.width);
+				lockSprite.scale = (buttonWidth + 40) / (2 * lockSprite.textureRect.width);
 				
-				this.AddChild(boo);
+				this.AddChild(lockSprite);
 			}
 			
 		}

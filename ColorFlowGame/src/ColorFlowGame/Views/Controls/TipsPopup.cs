@@ -67,7 +67,7 @@ namespace ColorFlowGame.Views.Controls {
             // The first card's centre, so the row is centred on zero. Example: three cards of 222
             // give -222, 0, 222.
             var px = -contentWidth / 2.0f + cardWidth / 2.0f;
-            var scroll = 0;
+            var activeIndex = 0;
             scrollContainer.magnets.Clear();
 
             for (var i = 0; i< hints.Count; i++) {
@@ -89,7 +89,7 @@ namespace ColorFlowGame.Views.Controls {
                 // Ends with the last unlocked card, which the popup scrolls to instantly on
                 // opening.
                 if (!hints[i].IsLocked) {
-                    scroll = i;
+                    activeIndex = i;
                 }
                 card.x = px;
                 scrollContainer.contentContainer.AddChild(card);
@@ -103,9 +103,9 @@ namespace ColorFlowGame.Views.Controls {
                 scrollContainer.magnets.Add(new Vector2(px, 0));
                 px += cardWidth;
             }
-            // Offset that brings card "scroll" to the centre; a duration of zero makes it a jump
+            // Offset that brings card activeIndex to the centre; a duration of zero makes it a jump
             // with no animation.
-            scrollContainer.MoveContentTo(new Vector2(contentWidth / 2.0f - cardWidth / 2.0f - scroll * cardWidth, 0),
+            scrollContainer.MoveContentTo(new Vector2(contentWidth / 2.0f - cardWidth / 2.0f - activeIndex * cardWidth, 0),
                     0.0f);
 
         }
