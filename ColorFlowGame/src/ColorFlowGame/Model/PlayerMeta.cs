@@ -600,7 +600,7 @@ namespace ColorFlowGame.Model {
 
 		private void persistPackData(String packName)
 		{
-			var scoreObjects = mPlayerResultHistory[packName].Select(s => (object)s.GetJson()).ToList();
+			var scoreObjects = mPlayerResultHistory[packName].Select(s => s.GetJson()).ToList();
 			var scoreString = Json.Serialize(scoreObjects);
 
 			Debug.Log("Saving player score: " + scoreString);
@@ -664,7 +664,7 @@ namespace ColorFlowGame.Model {
                 // friends.
                 if ((friends != null) && (friends.Count > 0))
                 {
-                    friendsDict.Add("F", friends.Select(n => (object)n.GetJson()).ToList());
+                    friendsDict.Add("F", friends.Select(n => n.GetJson()).ToList());
                 }
 
                 Debug.Log("PlayerMeta -> String saved for friends: " + Json.Serialize(friendsDict));

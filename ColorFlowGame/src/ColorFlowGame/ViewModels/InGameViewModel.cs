@@ -58,13 +58,13 @@ namespace ColorFlowGame.ViewModels
 				nextPackage();
 			} ), (p=>{
 				return GameMode == GameMode.FreePlay;
-			} )) as ICommand;
+			} ));
 
 			SelectPackage = new RelayCommand<object>( (p=>{
 				selectPackage();
 			} ), (p=>{
 				return GameMode == GameMode.FreePlay;
-			} )) as ICommand;
+			} ));
 		}
 
 		int mLevel;

@@ -330,7 +330,7 @@ namespace ColorFlowGame.Views
 			AddChild (mTipsContainer);
 		
 			// The count comes from StoreManager rather than the view model.
-			int remainingHints = (int)StoreManager.Instance.Products.Hints;					
+			int remainingHints = StoreManager.Instance.Products.Hints;					
  			
 			// "Only " is dropped at zero and "s" is dropped at one: 1 gives "Only 1 hint
 			// remaining.", 0 gives "0 hints remaining.".
