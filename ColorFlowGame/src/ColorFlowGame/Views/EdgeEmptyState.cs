@@ -74,7 +74,7 @@ namespace ColorFlowGame.Views
 
             // Extra bridge width needed for a crossing at a slant: half the edge size divided by
             // tan(angle); a 90° crossing adds nothing.
-            float offset = Math.Abs(mEdgeSize / 2 / Mathf.Tan((Mathf.PI / 180f) * bridge.IntersectAngle));
+            float offset = Math.Abs(mEdgeSize / 2 / Mathf.Tan(Mathf.Deg2Rad * bridge.IntersectAngle));
 
             mEdgeBridge.scaleX = (mEdgeSize + 4 + 4 * offset) / mEdgeBridge.textureRect.width;
             mEdgeBridge.scaleY = (mEdgeSize + 4) / mEdgeBridge.textureRect.height;

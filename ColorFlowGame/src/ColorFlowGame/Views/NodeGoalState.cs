@@ -46,7 +46,7 @@ namespace ColorFlowGame.Views
 				// Converts the edge thickness to an angle in degrees by treating it as an arc on
 				// the node circle (1 radian = 57.29578 degrees). With EdgeSize 20 and cNodeSize 40
 				// that gives about 28.6 degrees.
-				float edgeAngle = Theme.Instance.EdgeSize / ColorNodeView.cNodeSize * 57.29578f; 
+				float edgeAngle = Theme.Instance.EdgeSize / ColorNodeView.cNodeSize * Mathf.Rad2Deg;
 				
 				// Each edge adds two angles, one for each side of the edge, so the list holds two
 				// entries per edge.
