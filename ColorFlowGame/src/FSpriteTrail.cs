@@ -11,7 +11,6 @@ public class FSpriteTrail<T> : FNodeTrail<T> where T : BaseCursor2D, new() {
 	
 	protected override FNode CreateClone (){
 		// The head must be an FSprite; each clone is a new sprite showing the head's element.
-		FSprite newNode = new FSprite((_head as FSprite).element.name);	
-		return newNode;
+		return new FSprite((_head as FSprite).element.name);
 	}
 }

@@ -125,9 +125,7 @@ public class HScrollContainer : FScrollContainer
 
             var diff = _contentContainer.GetPosition() - orighinalPos;
             
-            bool isMoving = diff.sqrMagnitude > 0.1f;
-
-            return isMoving;
+            return diff.sqrMagnitude > 0.1f;
         }
         return false;
     }

@@ -143,8 +143,7 @@ namespace ColorFlowGame.Model
             if (!SecureStorage.HasKey(cSavedAchivementIdsKey))
                 return string.Empty;
 
-            string savedIds = SecureStorage.GetString(cSavedAchivementIdsKey, string.Empty);
-            return savedIds;
+            return SecureStorage.GetString(cSavedAchivementIdsKey, string.Empty);
         }
 
         public string GetUnreportedAchievements()
@@ -152,8 +151,7 @@ namespace ColorFlowGame.Model
             if (!SecureStorage.HasKey(cUnreportedAchivementIdsKey))
                 return string.Empty;
 
-            string savedIds = SecureStorage.GetString(cUnreportedAchivementIdsKey, string.Empty);
-            return savedIds;
+            return SecureStorage.GetString(cUnreportedAchivementIdsKey, string.Empty);
         }
 
         #endregion
@@ -582,8 +580,7 @@ namespace ColorFlowGame.Model
 		{
 			// This converts the 1-based level number to a list index. A clone is returned so that
 			// playing the level does not change the stored graph.
-			var graph = mLevels[level-1].Clone();
-			return graph;
+			return mLevels[level-1].Clone();
 		}
 
 		/// <summary>

@@ -619,9 +619,7 @@ namespace ColorFlowGame.Model {
 
 				Debug.Log(String.Format("Loading player score {0} for package {1}", jsonNode, packName));
 
-				var results = jsonNode.AsArray.Childs.Select(s => LevelScore.FromJson(s)).ToList();
-
-				return results;
+				return jsonNode.AsArray.Childs.Select(s => LevelScore.FromJson(s)).ToList();
 			}
 
 			return new List<LevelScore>();

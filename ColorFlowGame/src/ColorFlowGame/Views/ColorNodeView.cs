@@ -240,9 +240,7 @@ namespace ColorFlowGame.Views
         }
 
         public float GetTouchDistance(FTouch touch) {
-            float distance = (Node.Position - touch.position).magnitude;
-
-            return distance;
+            return (Node.Position - touch.position).magnitude;
         }
 
         public void OnTouchStarted(FTouch touch) {

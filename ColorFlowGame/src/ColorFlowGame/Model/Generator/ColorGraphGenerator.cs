@@ -159,8 +159,7 @@ namespace ColorFlowGame.Model.Generator
         /// </summary>
         public static List<LevelPack> GetAvailablePacks()
         {
-            var packs = GetFreePacks().Union(GetPaidPacks());
-            return packs.ToList();
+            return GetFreePacks().Union(GetPaidPacks()).ToList();
         }
 
         /// <summary>
@@ -169,14 +168,13 @@ namespace ColorFlowGame.Model.Generator
         /// </summary>
         public static List<LevelPack> GetFreePacks()
         {
-            var packs = freePacks;
             // A pack stays locked only while all three hold: the previous pack's level 45 is
             // unscored, this pack's level 1 is unscored, and no higher pack has been unlocked. Any
             // one of them unlocks it.
             freePacks[1].IsLocked = PlayerMeta.Instance.GetScore(freePacks[0].Name, 45).Score == LevelScoreType.None && PlayerMeta.Instance.GetScore(freePacks[1].Name, 1).Score == LevelScoreType.None && GetHighestUnlockedPack() < freePacks[1].Id;
             freePacks[2].IsLocked = PlayerMeta.Instance.GetScore(freePacks[1].Name, 45).Score == LevelScoreType.None && PlayerMeta.Instance.GetScore(freePacks[2].Name, 1).Score == LevelScoreType.None && GetHighestUnlockedPack() < freePacks[2].Id;
 
-            return packs;
+            return freePacks;
         }
 
         /// <summary>
