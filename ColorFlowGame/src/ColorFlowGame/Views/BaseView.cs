@@ -48,13 +48,13 @@ namespace ColorFlowGame.Views
             // the same model again keeps it subscribed.
             set
             {
-                if (this.mViewModel != null && this.mViewModel != value)
-                {
-                    this.mViewModel.PropertyChanged -= this.ViewModelPropertyChanged;
-                }
-
                 if (this.mViewModel != value)
                 {
+                    if (this.mViewModel != null)
+                    {
+                        this.mViewModel.PropertyChanged -= this.ViewModelPropertyChanged;
+                    }
+
                     // UnBind runs while the old model is still set, so subclasses can still read
                     // it there.
                     this.UnBind();

@@ -32,13 +32,13 @@ namespace ColorFlowGame.Views
             // the same model again keeps it subscribed.
             set
             {
-                if (this.mViewModel != null && this.mViewModel != value)
-                {
-                    this.mViewModel.PropertyChanged -= this.ViewModelPropertyChanged;
-                }
-
                 if (this.mViewModel != value)
                 {
+                    if (this.mViewModel != null)
+                    {
+                        this.mViewModel.PropertyChanged -= this.ViewModelPropertyChanged;
+                    }
+
                     this.UnBind();
 
                     this.mViewModel = value;
