@@ -146,4 +146,17 @@ public class JobsDesignerTests
 		string body = Application.LastOpenedURL.Substring(Application.LastOpenedURL.IndexOf("&body=") + 6);
 		Assert.Equal(ColorGraphGenerator.GetDesignerPack().SaveDesignerLevels(), System.Uri.UnescapeDataString(body));
 	}
+
+	[Fact]
+	public void DeleteRemovesTheSelectedNodeAndSaveKeepsTheLevelForTheNextLaunch()
+	{
+		twoJoinedNodes();
+		Assert.True(h.TapLabel("D"));
+		Assert.Equal("2", Assert.Single(board().Nodes).Tag);
+		Assert.Empty(board().Edges);
+		Assert.True(h.TapLabel("S"));
+		launch();
+		designer();
+		Assert.Single(board().Nodes);
+	}
 }

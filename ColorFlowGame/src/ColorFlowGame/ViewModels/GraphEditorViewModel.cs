@@ -67,6 +67,13 @@ namespace ColorFlowGame.ViewModels
 				GridVisible = !GridVisible;
 				NotifyPropertyChanged("GridVisible");
 			});
+			Save = new RelayCommand<object>(p => store());
+			Delete = new RelayCommand<object>(p => {
+				GraphEditViewModel.FlowGraph.RemoveNode(GraphEditViewModel.SelectedNode);
+				GraphEditViewModel.SelectedNode = null;
+				GraphPositioning.ComputeBridges(GraphEditViewModel.FlowGraph);
+				GraphEditViewModel.NotifyChanged();
+			}, p => GraphEditViewModel.SelectedNode != null);
 		}
 
 		/// <summary>
@@ -139,12 +146,12 @@ namespace ColorFlowGame.ViewModels
 		public bool GridVisible { get; private set; }
 
 		/// <summary>
-		/// Not offered by the page (its buttons are never shown), so left unset.
+		/// Keeps the edited level in the pack, and the saved designer pack for the next launch.
 		/// </summary>
 		public ICommand Save { get; private set; }
 
 		/// <summary>
-		/// Not offered by the page (its buttons are never shown), so left unset.
+		/// Removes the selected node with its edges.
 		/// </summary>
 		public ICommand Delete { get; private set; }
 

@@ -70,11 +70,13 @@ namespace ColorFlowGame.Views
             mSaveButton.scaleX = 50f / mSaveButton.sprite.textureRect.width;
             mSaveButton.label.scale = 2;
             mSaveButton.SignalRelease += (b)=>GraphEditorViewModel.Save.RelayExecute();
+            mButtonsContainer.AddChild(mSaveButton);
             mDeleteButton = new LabelButton("D");
             mDeleteButton.scaleY = 30f / mDeleteButton.sprite.textureRect.height;
             mDeleteButton.scaleX = 50f / mDeleteButton.sprite.textureRect.width;
             mDeleteButton.label.scale = 2;
             mDeleteButton.SignalRelease += (b)=>GraphEditorViewModel.Delete.RelayExecute();
+            mButtonsContainer.AddChild(mDeleteButton);
 
             mSnapToGridButton = new LabelButton(string.Empty);
             mSnapToGridButton.scaleY = 30f / mSnapToGridButton.sprite.textureRect.height;
@@ -236,7 +238,7 @@ namespace ColorFlowGame.Views
             float row = Futile.screen.halfHeight - 85f;
             mDeleteButton.x =  Futile.screen.halfWidth - mDeleteButton.scale * mSnapToGridButton.sprite.width / 2f - 5f;
             mDeleteButton.y = row;
-            mSaveButton.x =  Futile.screen.halfWidth - mSaveButton.scale * mSnapToGridButton.sprite.width / 2f - 5f;
+            mSaveButton.x =  mDeleteButton.x - mSaveButton.scale * mSnapToGridButton.sprite.width - 5f;
             mSaveButton.y = row;
 
             float distance = 45;
